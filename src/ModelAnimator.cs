@@ -1,0 +1,8 @@
+/// <summary>
+/// Separate start and stop calls. Neither returns whether it took effect.
+/// </summary>
+public interface ModelAnimator
+{
+    void StartAnimation();
+    void StopAnimation();
+}

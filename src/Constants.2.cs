@@ -66,7 +66,9 @@ public enum SortingLayers {
     ForegroundFar,
     Foreground,
     ForegroundNear,
-    Overlay
+    Overlay,
+    Ground,
+    Closer
 }
 
 public enum VuforiaDatasets {
@@ -154,7 +156,8 @@ public enum DetectorStatus
     Cool,
     Warm,
     Moderate,
-    Hot
+    Hot,
+    Answer
 }
 
 public enum ItzelTempleTargetType

@@ -33,7 +33,7 @@ public class LoadingSceneController : MonoBehaviour {
 
 		Heroes hero = GameController.instance.hero;
 		Color color = HeroesMethods.PotionColor(hero);
-		if (hero == Heroes.Home) {
+		if (hero == Heroes.None) {
 			Color[] colors = {Constants.bravePotion, Constants.lillaPotion, 
 				Constants.lunettaPotion, Constants.wataPotion};
 			color = colors[Random.Range(0, 4)];
@@ -120,7 +120,7 @@ public class LoadingSceneController : MonoBehaviour {
 
 	public void GoBack() {
 		if (GameController.instance.forceBackTo != Scenes.None) {
-			SceneManager.LoadScene(GameController.instance.forceBackTo.ToString());
+			SceneManager.LoadScene(GameController.instance.forceBackTo.Name());
 			// Cleared after the load call so the back target is used only once.
 			GameController.instance.forceBackTo = Scenes.None;
 		}

@@ -118,6 +118,7 @@ public abstract class SceneController : MonoBehaviour
         if (SceneNeedsLoading(target))
 		{
             GameController.instance.forceBackTo = scene;
+            GameController.instance.forceBackFrom = target;
             GameController.instance.sceneToLoad = target;
             target = Scenes.Loading;
 		}

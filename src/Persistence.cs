@@ -1,0 +1,15 @@
+/// <summary>
+/// Every saved settings file, loaded when the game starts; a missing file gives fresh settings.
+/// </summary>
+public class Persistence {
+	public SceneSettings sceneSettings = SettingsMethods.Load<SceneSettings>();
+	public DailyBonusSettings dailyBonusSettings = SettingsMethods.Load<DailyBonusSettings>();
+	public UserSettings userSettings = SettingsMethods.Load<UserSettings>();
+
+	// World
+	public BuildingSlotSettingsBackend buildingSlotSettings = SettingsMethods.Load<BuildingSlotSettingsBackend>();
+
+	// Cards and detector
+
+	// Mini-games
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class SceneData {
+	public string sceneName;
+	public bool visited;
+}

@@ -1,14 +1,46 @@
-// Host commands that reach the plug-in stand-ins (AR targets, text recognition, physics messages,
-// the gyroscope and the screen's orientation).
+// Host commands that reach the plug-in stand-ins: AR targets, text recognition, physics messages,
+// the gyroscope and the screen's orientation.
 using System;
+using System.Globalization;
+using UnityEngine;
 
 public static class Commands
 {
+    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
     public static void Run(string[] w)
     {
         switch (w[0])
         {
-            default: throw new ArgumentException("unknown command " + w[0]);
+            case "track":
+                if (Vuforia.TrackableBehaviour.SetStatus(w[1], w[2] == "found") == 0) Console.WriteLine("no target " + w[1]);
+                break;
+            case "word":
+                if (!Vuforia.TextRecoBehaviour.SeeWord(w[1])) Console.WriteLine("the camera doesn't recognise " + w[1]);
+                break;
+            case "collide":
+            case "trigger":
+                PhysicsMessages.Enter(GameObject.Find(w[1]), GameObject.Find(w[2]), w[0] == "trigger", Vector3.zero);
+                break;
+            case "gyro":
+                Input.gyro.attitude = Quaternion.Euler(F(w[1]), F(w[2]), F(w[3]));
+                break;
+            case "orientation":
+                Turn((ScreenOrientation)Enum.Parse(typeof(ScreenOrientation), w[1], true));
+                break;
+            default:
+                throw new ArgumentException("unknown command " + w[0]);
         }
+        PlayerLoop.Frame();
+    }
+
+    /// <summary>The device turns: the screen's width and height follow the orientation.</summary>
+    public static void Turn(ScreenOrientation orientation)
+    {
+        bool portrait = orientation == ScreenOrientation.Portrait || orientation == ScreenOrientation.PortraitUpsideDown;
+        int longSide = Mathf.Max(Screen.width, Screen.height), shortSide = Mathf.Min(Screen.width, Screen.height);
+        Screen.width = portrait ? shortSide : longSide;
+        Screen.height = portrait ? longSide : shortSide;
+        Screen.orientation = orientation;
     }
 }

@@ -5,6 +5,7 @@ public class Persistence {
 	public SceneSettings sceneSettings = SettingsMethods.Load<SceneSettings>();
 	public DailyBonusSettings dailyBonusSettings = SettingsMethods.Load<DailyBonusSettings>();
 	public UserSettings userSettings = SettingsMethods.Load<UserSettings>();
+	public HeroStatSettings heroStatSettings = SettingsMethods.Load<HeroStatSettings>();
 
 	// World
 	public BuildingSlotSettingsBackend buildingSlotSettings = SettingsMethods.Load<BuildingSlotSettingsBackend>();
@@ -12,4 +13,5 @@ public class Persistence {
 	// Cards and detector
 
 	// Mini-games
+	public ScoreSettings scoreSettings = SettingsMethods.Load<ScoreSettings>();
 }

@@ -98,7 +98,7 @@ namespace UnityEngine
             }
         }
 
-        static void Tell(IShape me, IShape other, string msg, bool trig, Vector3 rel)
+        internal static void Tell(IShape me, IShape other, string msg, bool trig, Vector3 rel)
         {
             if (!me.Self || !other.Self) return;
             object arg = trig ? other.Self
@@ -157,6 +157,18 @@ namespace UnityEngine
         {
             Vector3 s = t.lossyScale;
             return Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), dims == 3 ? Mathf.Abs(s.z) : 0);
+        }
+    }
+
+    /// <summary>For the host and tests: a trigger's or collision's Enter message between two objects' colliders, sent to both.</summary>
+    public static class PhysicsMessages
+    {
+        public static void Enter(GameObject a, GameObject b, bool trigger, Vector3 relativeVelocity)
+        {
+            IShape sa = a.GetComponentInChildren<IShape>(true), sb = b.GetComponentInChildren<IShape>(true);
+            string msg = "On" + (trigger ? "Trigger" : "Collision") + "Enter" + (sa.Self is Collider2D ? "2D" : "");
+            World.Tell(sa, sb, msg, trigger, relativeVelocity);
+            World.Tell(sb, sa, msg, trigger, -relativeVelocity);
         }
     }
 }

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ScoreData {
+	public string sceneName;
+	public int score;
+}

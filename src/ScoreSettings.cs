@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The top score of each mini-game, by scene name.
+/// </summary>
+[Serializable]
+public class ScoreSettings : ISettings {
+	public List<ScoreData> scores = new List<ScoreData>();
+
+	public string fileName { get; set; } = "scores.json";
+
+	public ScoreData GetScoreOrCreate(string sceneName) {
+		ScoreData data = scores.Find(s => s.sceneName == sceneName);
+		if (data == null) {
+			data = new ScoreData { sceneName = sceneName };
+			scores.Add(data);
+		}
+		return data;
+	}
+}

@@ -30,8 +30,10 @@ public class GameController : MonoBehaviour {
 	public int islandCurrentSlotId;
 	public object selectionParam;
 
-	// Cards and detector
+	// Cards
 	public int albumSelectedCard = -1;
+
+	// Detector
 
 	// Healthy activities
 	public bool healthyActivitiesGoToHero;

@@ -10,7 +10,9 @@ public class Persistence {
 	// World
 	public BuildingSlotSettingsBackend buildingSlotSettings = SettingsMethods.Load<BuildingSlotSettingsBackend>();
 
-	// Cards and detector
+	// Cards
+
+	// Detector
 
 	// Mini-games
 	public ScoreSettings scoreSettings = SettingsMethods.Load<ScoreSettings>();

@@ -116,6 +116,7 @@ public static class Program
             case Image image: return image.sprite != null ? "image " + image.sprite.name : null;
             case SpriteRenderer sprite: return sprite.sprite != null && sprite.enabled ? "sprite " + sprite.sprite.name : null;
             case CanvasGroup group: return group.alpha < 1 ? "alpha " + group.alpha.ToString("0.##", inv) : null;
+            case Camera cam: return "camera at " + cam.transform.position;
             case WalletController wallet: return "stars " + wallet.stars + ", potions " + wallet.potions;
             default: return null;
         }

@@ -35,7 +35,7 @@ public abstract class GameTest : IDisposable
     protected static object Click(string target, string arg = null) => Program.Click(target, arg);
 
     protected void NoErrors() =>
-        Assert.Empty(log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")));
+        Assert.DoesNotContain(log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
 
     public void Dispose()
     {

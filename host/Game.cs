@@ -9,12 +9,15 @@ using UnityEngine.SceneManagement;
 public static class Game
 {
     public static BackendServer server;
+    /// <summary>The word after the scene's name in `load SCENE WORD`, for a scene built in two forms (`load album new`).</summary>
+    public static string variant;
 
     /// <summary>A fresh player on the given data folder, with GameController alive and nothing loaded.</summary>
     public static void Start(string dataDir)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.GetFullPath(dataDir));
         PlayerLoop.Reset();
+        variant = null;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         if (server == null) server = BackendServer.Start();
         Constants.rootUrl = server.Url;

@@ -20,6 +20,7 @@ public static class Program
             Console.WriteLine(type == LogType.Log ? message : type + ": " + message + (type == LogType.Exception ? "\n" + stack : ""));
         SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene: " + scene.name);
         Game.Start(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? "gamedata");
+        Game.variant = args.Length > 1 ? args[1] : null;
         Game.Load(args.Length > 0 ? args[0] : "world");
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -48,7 +49,7 @@ public static class Program
             case "click": Click(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null); break;
             case "type": Type(w[1], string.Join(" ", w.Skip(2))); break;
             case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Touches.Settle(); break;
-            case "load": Game.Load(w[1]); break;
+            case "load": Game.variant = w.Length > 2 ? w[2] : null; Game.Load(w[1]); break;
             case "offline": Game.Offline(); break;
             case "show": Console.Write(Show()); break;
             default: Commands.Run(w); break;

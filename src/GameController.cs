@@ -32,6 +32,8 @@ public class GameController : MonoBehaviour {
 
 	// Cards
 	public int albumSelectedCard = -1;
+	public CardsDeck deck;
+	public NewCardsDeck newdeck;
 
 	// Detector
 

@@ -102,11 +102,23 @@ public class NewAlbumSceneController : SceneController, ISwipeControllerListener
 
     private void SetupPage()
     {
+        var start = currentPageIndex * cardsInPage.Length;
+        for (var i = 0; i < cardsInPage.Length; i++)
+        {
+            cardsInPage[i].GetComponent<NewCardController>().Setup(deck.cards[cardsOrder[start + i]]);
+        }
+        pageNumber.text = (currentPageIndex + 1).ToString();
         UpdateButtons();
     }
 
     public void  SelectCard(int id)
     {
+        // The details replace the menu's showcase of random cards
+        selectedCardId = id;
+        cardDetail.StopAllCoroutines();
+        cardDetail.GetComponentInChildren<NewCardController>().Setup(deck.cards[id]);
+        cardDetail.GetComponentInChildren<CardDetailsController>().Setup(deck.cards[id]);
+        cardDetail.Appear();
     }
 
     public void PurchaseCard()
@@ -120,8 +132,18 @@ public class NewAlbumSceneController : SceneController, ISwipeControllerListener
 
     public void ConfirmPurchase(bool confirmed)
     {
-        transaction.Disappear();
-        cardDetail.Appear();
+        if (confirmed)
+        {
+            // Pays the dialog's (negative) stars and takes the dialog away
+            transaction.ApplyToWallet();
+            deck.UnlockCard(selectedCardId);
+            SetupPage();
+        }
+        else
+        {
+            transaction.Disappear();
+        }
+        SelectCard(selectedCardId);
     }
 
     public bool HasPrevPage()

@@ -11,6 +11,7 @@ public class Persistence {
 	public BuildingSlotSettingsBackend buildingSlotSettings = SettingsMethods.Load<BuildingSlotSettingsBackend>();
 
 	// Cards
+	public CardSettings cardSettings = SettingsMethods.Load<CardSettings>();
 
 	// Detector
 

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class CardData {
+	public int id;
+	public bool unlocked;
+}

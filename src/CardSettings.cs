@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The cards the player has unlocked, by card id.
+/// </summary>
+[Serializable]
+public class CardSettings : ISettings {
+	public List<CardData> cards = new List<CardData>();
+
+	public string fileName { get; set; } = "cards.json";
+
+	public CardData GetCardOrCreate(int id) {
+		CardData data = cards.Find(c => c.id == id);
+		if (data == null) {
+			data = new CardData { id = id };
+			cards.Add(data);
+		}
+		return data;
+	}
+}

@@ -32,7 +32,7 @@ public class BuildingSlotController : MonoBehaviour {
                 Util.RunCoroutine(ConstructBuilding(building), gameObject);
             }
 
-            BuildingController control = building.GetComponentInChildren<BuildingController>();
+            BuildingController control = building.GetComponentInChildren<BuildingController>(true);
             // Slots 0 and 1 get the label above and the Ground layer; all other slots use Closer.
             control.labelAbove = slotId < 2;
             control.Setup();

@@ -39,7 +39,7 @@ public class CoreTests : GameTest
         Click("WorldSceneController.GoToIslandLunetta");
         Wait(1.1f);
         Assert.Equal(Heroes.Lunetta, GameController.instance.selectedHeroIsland);
-        Assert.Contains(log, l => l.Contains("islanddetail"));
+        Assert.Equal("islanddetail", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     [Fact]

@@ -95,6 +95,7 @@ static class WorldScenes
 		Transform ui = Util.FindUI().transform;
 		scene.prev = (RectTransform)Builder.Create("Prev", ui, typeof(Button)).transform;
 		scene.next = (RectTransform)Builder.Create("Next", ui, typeof(Button)).transform;
+		Builder.Create("Hand", ui, typeof(TutorialHandController));
 		Builder.Fill(scene);
 	}
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -12,12 +13,19 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     protected readonly List<string> log = new List<string>();
+    readonly List<string> loaded = new List<string>();
 
     protected GameTest()
     {
         Application.logMessageReceived += OnLog;
+        SceneManager.sceneLoaded += OnLoaded;
         Game.Start(dataDir);
     }
+
+    void OnLoaded(Scene scene, LoadSceneMode mode) => loaded.Add(scene.name);
+
+    /// <summary>Whether the scene was loaded, or asked for without a builder to build it.</summary>
+    protected bool Requested(string scene) => loaded.Contains(scene) || log.Any(l => l.Contains("'" + scene + "'"));
 
     void OnLog(string message, string stack, LogType type) => log.Add(type == LogType.Log ? message : type + ": " + message);
 
@@ -40,6 +48,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        SceneManager.sceneLoaded -= OnLoaded;
         PlayerLoop.Reset();
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }

@@ -15,8 +15,6 @@ public class WorldTests : GameTest
 
 	static T In<T>(BuildingSlotController slot) where T : Component => slot.GetComponentInChildren<T>(true);
 
-	bool Requested(string scene) => log.Any(l => l.Contains("'" + scene + "'"));
-
 	static HeroPanelController Shown() =>
 		Find<IslandDetailSceneController>().islands.Single(i => Mathf.Abs(i.transform.position.x) < 0.01f).GetComponentInChildren<HeroPanelController>();
 

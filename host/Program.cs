@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -60,20 +61,23 @@ public static class Program
     {
         string[] parts = target.Split('.');
         Component script = Find(parts[0]);
-        MethodInfo m = script.GetType().GetMethods().First(x => x.Name == parts[1] && x.GetParameters().Length == (arg == null ? 0 : 1));
-        object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+        MethodInfo m = script.GetType().GetMethods().Where(x => x.Name == parts[1])
+            .OrderBy(x => x.GetParameters().Length != (arg == null ? 0 : 1)).First();
+        // A drag handler gets the pointer data an event system would pass.
+        object[] args = m.GetParameters().Length == 0 ? null : new[] { arg == null ? new PointerEventData() : Convert(arg, m.GetParameters()[0].ParameterType) };
         object result = m.Invoke(script, args);
         PlayerLoop.Frame();
         return result;
     }
 
-    /// <summary>Text typed into an InputField held by a script's field.</summary>
+    /// <summary>Text typed into an InputField held by a script's field, or a Slider moved to a value.</summary>
     public static void Type(string target, string text)
     {
         string[] parts = target.Split('.');
         Component script = Find(parts[0]);
-        var field = (InputField)script.GetType().GetField(parts[1]).GetValue(script);
-        field.text = text;
+        object field = script.GetType().GetField(parts[1]).GetValue(script);
+        if (field is Slider slider) slider.value = F(text);
+        else ((InputField)field).text = text;
         PlayerLoop.Frame();
     }
 

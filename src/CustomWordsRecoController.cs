@@ -3,13 +3,18 @@ using UnityEngine;
 using Prime31;
 using Vuforia;
 
-public class CustomWordsRecoController : MonoBehaviour {
+public class CustomWordsRecoController : MonoBehaviour, ITextRecoEventHandler {
 
 	bool trackerStarted = false;
 	bool setup = false;
 
 	void Awake() {
 		VuforiaARController.Instance.RegisterVuforiaStartedCallback(OnTrackerStarted);
+		FindObjectOfType<TextRecoBehaviour>().RegisterTextRecoEventHandler(this);
+	}
+
+	public void OnWordDetected(WordResult wordResult) {
+		GetComponent<MagicWordSceneController>().OnMagicWordRecognized(wordResult.Word.StringValue);
 	}
 
 	void OnTrackerStarted() {

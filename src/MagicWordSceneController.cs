@@ -142,6 +142,7 @@ public class MagicWordSceneController : SceneController
 
     public void OnMagicWordRecognized(string word)
     {
+        magicWord.text = word;
         ValidateAndBuildStudio(word);
     }
 

@@ -265,7 +265,7 @@ public class StudioTests : GameTest
         Game.Load("stories");
         Wait(0.2f);
         Assert.Equal(Constants.storiesUrl + "pediatrician_lilla_2_it.mp4", Find<VideoPlayer>().url);
-        Assert.True(Find<VideoPlayer>().isPlaying);
+        Assert.InRange(Find<VideoPlayer>().length, 19, 22);
         NoErrors();
     }
 

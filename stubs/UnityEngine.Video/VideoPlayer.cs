@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Video.VideoPlayer: nothing is decoded. Prepare takes a frame, then the
 // playback time advances with the loop (frameReady for each new frame, loopPointReached at the
-// end). A clip's length comes from the 'mvhd' box of a local MP4, or else from defaultLength.
+// end). A clip's length comes from the 'mvhd' box of the MP4 (a file or a URL), or else from
+// defaultLength.
 using System;
 using System.IO;
 
@@ -15,7 +16,7 @@ namespace UnityEngine.Video
         public event EventHandler prepareCompleted, loopPointReached;
         public event FrameReadyEventHandler frameReady;
 
-        /// <summary>Length in seconds of a video whose file can't be read here (e.g. an http url).</summary>
+        /// <summary>Length in seconds of a video whose file can't be read.</summary>
         public static double defaultLength = 10;
         public VideoSource source;
         public bool isLooping, sendFrameReadyEvents;
@@ -78,15 +79,15 @@ namespace UnityEngine.Video
             if (ended) loopPointReached?.Invoke(this);
         }
 
-        /// <summary>The duration of a local MP4 file from its movie header, or null.</summary>
+        /// <summary>The duration of an MP4 (a local file or a URL) from its movie header, or null.</summary>
         static double? ReadLength(string path)
         {
-            if (path != null && path.StartsWith("file://")) path = new Uri(path).LocalPath;
-            if (string.IsNullOrEmpty(path) || path.Contains("://") || !File.Exists(path)) return null;
+            if (string.IsNullOrEmpty(path)) return null;
             try
             {
-                using var r = new BinaryReader(File.OpenRead(path));
-                return Box(r, r.BaseStream.Length);
+                byte[] data = path.Contains("://") ? Networking.Http.Fetch(System.Net.Http.HttpMethod.Get, path, null).data : File.ReadAllBytes(path);
+                using var r = new BinaryReader(new MemoryStream(data));
+                return Box(r, data.Length);
             }
             catch (Exception) { return null; }
         }

@@ -44,6 +44,8 @@ public class MagicWordSceneController : SceneController
         InitScene();
 
         prevScene = GameController.instance.hero.Island();
+        // Back goes to the island, not to the Totem whose Loading detour led here.
+        GameController.instance.forceBackFrom = Scenes.None;
 
         StartTutorialIfNeeded();
 

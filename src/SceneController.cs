@@ -118,6 +118,7 @@ public abstract class SceneController : MonoBehaviour
         if (SceneNeedsLoading(target))
 		{
             GameController.instance.forceBackTo = scene;
+            GameController.instance.forceBackFrom = target;
             GameController.instance.sceneToLoad = target;
             target = Scenes.Loading;
 		}
@@ -145,8 +146,8 @@ public abstract class SceneController : MonoBehaviour
     }
 
 	/// <summary>
-	/// A forced return set for this scene (Transformation sets one for Gallery) takes precedence
-	/// over prevScene and is cleared once used. With neither set, the call does nothing apart from leaving transitionInProgress
+	/// The forced return set by a loading detour takes precedence over prevScene and is cleared
+	/// once used. With neither set, the call does nothing apart from leaving transitionInProgress
 	/// true.
 	/// </summary>
 	public virtual void GoBack()

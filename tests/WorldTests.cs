@@ -91,7 +91,8 @@ public class WorldTests : GameTest
 		Assert.Equal(301, GameController.instance.studio.customerId);
 		Assert.True(Requested("hospital"));
 
-		In<ConstructionSiteController>(slots[3]).OnClick();
+		Game.Load("capitalisland");
+		In<ConstructionSiteController>(Find<IslandSceneController>().slots[3]).OnClick();
 		Wait(3f);
 		Assert.Equal(3, GameController.instance.islandCurrentSlotId);
 		Assert.True(Requested("totem"));

@@ -232,9 +232,8 @@ public class HealthyActivitiesSceneController : SceneController {
 		var settings = GameController.instance.persistence.userSettings;
 		var existing = settings.FindExisting(user);
 
-		// A match makes the existing user active rather than creating a duplicate. A result of
-		// zero is not treated as a match.
-		if (existing > 0) {
+		// A match makes the existing user active rather than creating a duplicate; -1 is no match.
+		if (existing >= 0) {
 			SelectUser(existing);
 			return;
 		}

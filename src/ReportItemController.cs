@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One day of the monthly report: the day's number and a mark for how many times the activity
-/// was done. No data draws an empty cell.
+/// One day of the monthly report: the day's number and the day's mark (sub-goal or goal). No
+/// data draws an empty cell.
 /// </summary>
 public class ReportItemController : MonoBehaviour {
 
@@ -17,9 +17,9 @@ public class ReportItemController : MonoBehaviour {
 			return;
 		}
 		dayLabel.text = Util.TimestampToDate(data.day).Day.ToString();
-		mark.enabled = data.count > 0;
-		if (data.count > 0) {
-			mark.sprite = index.GetSprite("report_" + Mathf.Min(data.count, 3));
+		mark.enabled = data.report > (int)ReportChild.None;
+		if (mark.enabled) {
+			mark.sprite = index.GetSprite("report_" + data.report);
 		}
 	}
 }

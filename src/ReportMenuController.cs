@@ -39,9 +39,8 @@ public class ReportMenuController : MenuController {
         long minTimestamp = Util.Now();
         foreach(var bonusData in bonuses.bonuses) {
             if(bonusData.userId == user && bonusData.bonusName == bonus) {
-                long ts = bonusData.timestamp;
-                // Zero or negative timestamps are skipped, so never-completed entries don't pull
-                // the oldest report back to the epoch.
+                // The record's day: not every activity stamps the start (washing hands stamps the end).
+                long ts = bonusData.day;
                 if(ts > 0 && ts < minTimestamp)
                     minTimestamp = ts;
             }

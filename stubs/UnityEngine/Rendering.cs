@@ -28,10 +28,25 @@ namespace UnityEngine
             }
             set { shared = value; instanced = true; }
         }
-        public Material[] materials { get => new[] { material }; set => material = value.FirstOrDefault(); }
-        public Material[] sharedMaterials { get => new[] { shared }; set => shared = value.FirstOrDefault(); }
+        /// <summary>The slots after the first; the first read of materials makes this renderer's own copies too.</summary>
+        Material[] more = new Material[0];
+        bool moreInstanced;
+        public Material[] materials
+        {
+            get
+            {
+                if (!moreInstanced) { more = more.Select(m => m == null ? null : new Material(m)).ToArray(); moreInstanced = true; }
+                return new[] { material }.Concat(more).ToArray();
+            }
+            set { material = value.FirstOrDefault(); more = value.Skip(1).ToArray(); moreInstanced = true; }
+        }
+        public Material[] sharedMaterials
+        {
+            get => new[] { shared }.Concat(more).ToArray();
+            set { shared = value.FirstOrDefault(); more = value.Skip(1).ToArray(); moreInstanced = false; }
+        }
         public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        internal override void OnCloned() { instanced = false; }
+        internal override void OnCloned() { instanced = moreInstanced = false; }
     }
 
     public enum SpriteDrawMode { Simple, Sliced, Tiled }

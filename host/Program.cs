@@ -113,7 +113,7 @@ public static class Program
             case Button button: return button.interactable ? null : "disabled";
             case Slider slider: return "slider " + slider.value.ToString("0.##", inv);
             case Toggle toggle: return toggle.isOn ? "on" : "off";
-            case Image image: return image.sprite != null ? "image " + image.sprite.name : null;
+            case Image image: return image.sprite != null && image.enabled ? "image " + image.sprite.name : null;
             case SpriteRenderer sprite: return sprite.sprite != null && sprite.enabled ? "sprite " + sprite.sprite.name : null;
             case CanvasGroup group: return group.alpha < 1 ? "alpha " + group.alpha.ToString("0.##", inv) : null;
             case WalletController wallet: return "stars " + wallet.stars + ", potions " + wallet.potions;

@@ -26,7 +26,7 @@ public static class Commands
                 Input.gyro.attitude = Quaternion.Euler(F(w[1]), F(w[2]), F(w[3]));
                 break;
             case "orientation":
-                Turn((ScreenOrientation)Enum.Parse(typeof(ScreenOrientation), w[1], true));
+                if (!Turn((ScreenOrientation)Enum.Parse(typeof(ScreenOrientation), w[1], true))) Console.WriteLine("the screen is locked");
                 break;
             default:
                 throw new ArgumentException("unknown command " + w[0]);
@@ -34,13 +34,18 @@ public static class Commands
         PlayerLoop.Frame();
     }
 
-    /// <summary>The device turns: the screen's width and height follow the orientation.</summary>
-    public static void Turn(ScreenOrientation orientation)
+    /// <summary>The device turns: the screen's width and height follow the orientation, unless the game locked it there.</summary>
+    public static bool Turn(ScreenOrientation orientation)
     {
+        bool allowed = orientation == ScreenOrientation.Portrait ? Screen.autorotateToPortrait
+            : orientation == ScreenOrientation.LandscapeLeft ? Screen.autorotateToLandscapeLeft
+            : orientation == ScreenOrientation.LandscapeRight ? Screen.autorotateToLandscapeRight : true;
+        if (!allowed) return false;
         bool portrait = orientation == ScreenOrientation.Portrait || orientation == ScreenOrientation.PortraitUpsideDown;
         int longSide = Mathf.Max(Screen.width, Screen.height), shortSide = Mathf.Min(Screen.width, Screen.height);
         Screen.width = portrait ? shortSide : longSide;
         Screen.height = portrait ? longSide : shortSide;
         Screen.orientation = orientation;
+        return true;
     }
 }

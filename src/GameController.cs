@@ -43,6 +43,9 @@ public class GameController : MonoBehaviour {
 	public bool transformationFrontCamera;
 	public float transformationRotation;
 	public bool transformationMirrored;
+	public DetectedFace transformationFace;
+	public GalleryManager gallery = new GalleryManager();
+	public GalleryItem galleryCurrentItem;
 
 	public bool assetBundleManagerInitialized;
 

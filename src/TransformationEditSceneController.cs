@@ -46,8 +46,9 @@ public class TransformationEditSceneController : SceneController
 	    float newRotationZ = GameController.instance.transformationRotation;
 
 	    picture.transform.localEulerAngles = new Vector3(0,0, newRotationZ);
-	    // True for 90 or 270 degrees, where the picture's width and height swap on screen.
-	    tilted = (newRotationZ % 180) == 90;
+	    // True for a quarter or three quarters of a turn either way (the stored rotation is
+	    // negative), where the picture's width and height swap on screen.
+	    tilted = Mathf.Abs(newRotationZ % 180) == 90;
 
         FillCamera();
 

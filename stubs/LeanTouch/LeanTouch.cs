@@ -1,5 +1,5 @@
 // Stand-in for Lean Touch (Lean.Touch): LeanTouch turns UnityEngine.Input's touches into fingers
-// before the scripts' Update each frame and raises its events (down, up, swipe, gesture);
+// before the scripts' Update each frame and raises its events (down, up, tap, swipe, gesture);
 // LeanGesture computes centre, delta, pinch and twist from a list of fingers. There is no UI
 // raycaster here, so no finger is over the GUI.
 using System;
@@ -19,7 +19,7 @@ namespace Lean.Touch
         /// <summary>Pixels a quick finger must travel to count as a swipe.</summary>
         public static float SwipeThreshold = 50;
 
-        public static event Action<LeanFinger> OnFingerDown, OnFingerUp, OnFingerSwipe;
+        public static event Action<LeanFinger> OnFingerDown, OnFingerUp, OnFingerTap, OnFingerSwipe;
         public static event Action<List<LeanFinger>> OnGesture;
 
         static readonly List<LeanFinger> fingers = new List<LeanFinger>();
@@ -33,7 +33,7 @@ namespace Lean.Touch
             PlayerLoop.onReset += () =>
             {
                 fingers.Clear();
-                OnFingerDown = OnFingerUp = OnFingerSwipe = null;
+                OnFingerDown = OnFingerUp = OnFingerTap = OnFingerSwipe = null;
                 OnGesture = null;
             };
         }
@@ -70,6 +70,7 @@ namespace Lean.Touch
                 if (f.Down) OnFingerDown?.Invoke(f);
                 if (!f.Up) continue;
                 if (f.Age <= TapThreshold && f.SwipeScreenDelta.magnitude >= SwipeThreshold) OnFingerSwipe?.Invoke(f);
+                else if (f.Age <= TapThreshold) OnFingerTap?.Invoke(f);
                 OnFingerUp?.Invoke(f);
             }
             List<LeanFinger> held = GetFingers(false);

@@ -2,7 +2,8 @@
 // beside the program); art (sprites, clips, textures, materials, meshes, prefabs) is a blank
 // placeholder named after its path, unless the host registered a made-up asset for that path.
 // Texture2D holds real pixels; PNG and JPG go through the StbImage packages. The device camera
-// (WebCamTexture) gives blank frames of the requested size in the colour that the host sets.
+// (WebCamTexture) gives blank frames of the requested size in the colour that the host sets, turned
+// with the screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -237,7 +238,10 @@ namespace UnityEngine
         public string deviceName;
         public int requestedWidth, requestedHeight;
         public float requestedFPS;
-        public int videoRotationAngle;
+        /// <summary>The sensor is fixed to the device, so its frames come turned with the screen.</summary>
+        public int videoRotationAngle =>
+            Screen.orientation == ScreenOrientation.Portrait ? 90 : Screen.orientation == ScreenOrientation.LandscapeRight ? 180
+            : Screen.orientation == ScreenOrientation.PortraitUpsideDown ? 270 : 0;
         public bool videoVerticallyMirrored;
         public bool isPlaying { get; private set; }
         public bool didUpdateThisFrame => isPlaying;

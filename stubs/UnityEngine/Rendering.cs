@@ -294,7 +294,7 @@ namespace UnityEngine
         }
         public struct MainModule
         {
-            internal class Values { public MinMaxGradient startColor = Color.white; public MinMaxCurve startSize = 1, startLifetime = 5, startSpeed = 5; public float duration = 5, simulationSpeed = 1; public bool loop = true; public int maxParticles = 1000; }
+            internal class Values { public MinMaxGradient startColor = Color.white; public MinMaxCurve startSize = 1, startLifetime = 5, startSpeed = 5; public float duration = 5, simulationSpeed = 1; public bool loop = true; public int maxParticles = 1000; public float arc = 360, radius = 1; }
             internal ParticleSystem ps;
             public MinMaxGradient startColor { get => ps.values.startColor; set => ps.values.startColor = value; }
             public MinMaxCurve startSize { get => ps.values.startSize; set => ps.values.startSize = value; }
@@ -305,7 +305,14 @@ namespace UnityEngine
             public bool loop { get => ps.values.loop; set => ps.values.loop = value; }
             public int maxParticles { get => ps.values.maxParticles; set => ps.values.maxParticles = value; }
         }
+        public struct ShapeModule
+        {
+            internal ParticleSystem ps;
+            public float arc { get => ps.values.arc; set => ps.values.arc = value; }
+            public float radius { get => ps.values.radius; set => ps.values.radius = value; }
+        }
         public EmissionModule emission => new EmissionModule { ps = this };
+        public ShapeModule shape => new ShapeModule { ps = this };
         public MainModule main => new MainModule { ps = this };
         public Color startColor { get => values.startColor.color; set => values.startColor = value; }
         public float startSize { get => values.startSize.constant; set => values.startSize = value; }
@@ -348,7 +355,7 @@ namespace UnityEngine
         internal override void OnCloned()
         {
             var v = values;
-            values = new MainModule.Values { startColor = v.startColor, startSize = v.startSize, startLifetime = v.startLifetime, startSpeed = v.startSpeed, duration = v.duration, simulationSpeed = v.simulationSpeed, loop = v.loop, maxParticles = v.maxParticles };
+            values = new MainModule.Values { startColor = v.startColor, startSize = v.startSize, startLifetime = v.startLifetime, startSpeed = v.startSpeed, duration = v.duration, simulationSpeed = v.simulationSpeed, loop = v.loop, maxParticles = v.maxParticles, arc = v.arc, radius = v.radius };
         }
     }
 

@@ -66,7 +66,8 @@ static class CameraScenes
         scene.prevScene = Scenes.House;
         scene.maxPoolSize = 5;
         GameObject prefab = PlayerLoop.Prefab("Polaroid");
-        prefab.AddComponent<BoxCollider2D>().size = new Vector2(12, 14);
+        // Each slot takes touches over its whole width, so the strip has no gaps to drag from.
+        prefab.AddComponent<BoxCollider2D>().size = new Vector2(15, 20);
         var polaroid = prefab.AddComponent<PolaroidController>();
         polaroid.picture = Builder.Create("Picture", prefab.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         polaroid.label = Builder.Create("Label", prefab.transform, typeof(Text)).GetComponent<Text>();

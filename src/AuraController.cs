@@ -16,8 +16,8 @@ public class AuraController : MonoBehaviour {
 		ParticleSystem.ShapeModule shape = particles.shape;
 		shape.arc = arc;
 		shape.radius = radius;
-		// The arc starts on the right and runs counter-clockwise, so turning it back by half its
-		// length centres it over the head.
+		// The arc starts on the right and runs counter-clockwise; starting it half its length
+		// before the top centres it over the head.
 		transform.localEulerAngles = new Vector3(0, 0, 90 - arc / 2);
 		transform.localScale = scale;
 		GetComponent<ParticleSystemRenderer>().material = Util.FindAssetsIndex().GetMaterial("aura_" + HeroesMethods.Name(hero));

@@ -132,6 +132,7 @@ public class WorldTests : GameTest
 		Click("HouseSceneController.OnScrollClick");
 		Wait(1.1f);
 		Assert.True(Requested("gallery"));
+		Game.Load("house");
 		Click("HouseSceneController.OnBoardClick");
 		Wait(1.1f);
 		Assert.True(Requested("healthyactivities"));

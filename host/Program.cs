@@ -47,6 +47,7 @@ public static class Program
             case "twist": Touches.Pinch(new Vector2(F(w[1]), F(w[2])), F(w[3]), F(w[3]), F(w[4]), F(w[5])); break;
             case "click": Click(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null); break;
             case "type": Type(w[1], string.Join(" ", w.Skip(2))); break;
+            case "set": Set(w[1], w[2]); break;
             case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Touches.Settle(); break;
             case "load": Game.Load(w[1]); break;
             case "offline": Game.Offline(); break;
@@ -75,6 +76,15 @@ public static class Program
         var field = (InputField)script.GetType().GetField(parts[1]).GetValue(script);
         field.text = text;
         PlayerLoop.Frame();
+    }
+
+    /// <summary>A value an earlier scene hands on: a public field of a script in the scene.</summary>
+    public static void Set(string target, string value)
+    {
+        string[] parts = target.Split('.');
+        Component script = Find(parts[0]);
+        FieldInfo field = script.GetType().GetField(parts[1]);
+        field.SetValue(script, Convert(value, field.FieldType));
     }
 
     static Component Find(string type) =>
@@ -113,7 +123,7 @@ public static class Program
             case Button button: return button.interactable ? null : "disabled";
             case Slider slider: return "slider " + slider.value.ToString("0.##", inv);
             case Toggle toggle: return toggle.isOn ? "on" : "off";
-            case Image image: return image.sprite != null ? "image " + image.sprite.name : null;
+            case Image image: return image.sprite != null ? "image " + image.sprite.name + (image.color.a < 1 ? " (faded)" : "") : null;
             case SpriteRenderer sprite: return sprite.sprite != null && sprite.enabled ? "sprite " + sprite.sprite.name : null;
             case CanvasGroup group: return group.alpha < 1 ? "alpha " + group.alpha.ToString("0.##", inv) : null;
             case WalletController wallet: return "stars " + wallet.stars + ", potions " + wallet.potions;

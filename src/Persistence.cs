@@ -13,6 +13,8 @@ public class Persistence {
 	// Cards
 
 	// Detector
+	public DetectorSettings detectorSettings = SettingsMethods.Load<DetectorSettings>();
+	public UpgradeSettings upgradeSettings = SettingsMethods.Load<UpgradeSettings>();
 
 	// Mini-games
 	public ScoreSettings scoreSettings = SettingsMethods.Load<ScoreSettings>();

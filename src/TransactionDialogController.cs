@@ -63,10 +63,7 @@ public class TransactionDialogController : MenuController {
         confirmButton.SetActive(confirmable);
         cancelButton.SetActive(cancellable);
         // An explicit message wins; otherwise the resource key is localised.
-        if (Util.EmptyString(message)) {
-            message = Util.Localize(messageRes);
-        }
-        text.text = message;
+        text.text = Util.EmptyString(message) ? Util.Localize(messageRes) : message;
     }
 
     // Show bonus

@@ -333,6 +333,7 @@ namespace UnityEngine
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type type)
         {
+            path = path.TrimEnd('/');
             var found = assets.Where(a => (a.Key == path || a.Key.StartsWith(path + "/")) && type.IsInstanceOfType(a.Value)).Select(a => a.Value).ToList();
             string dir = Path.Combine(Root, path);
             if (type.IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(dir))

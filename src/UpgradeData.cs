@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class UpgradeData {
+	public int ownerId;
+	public string upgrade;
+}

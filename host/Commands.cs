@@ -23,7 +23,8 @@ public static class Commands
                 PhysicsMessages.Enter(GameObject.Find(w[1]), GameObject.Find(w[2]), w[0] == "trigger", Vector3.zero);
                 break;
             case "gyro":
-                Input.gyro.attitude = Quaternion.Euler(F(w[1]), F(w[2]), F(w[3]));
+                if (w[1] == "none") SystemInfo.supportsGyroscope = false;
+                else Input.gyro.attitude = Quaternion.Euler(F(w[1]), F(w[2]), F(w[3]));
                 break;
             case "orientation":
                 Turn((ScreenOrientation)Enum.Parse(typeof(ScreenOrientation), w[1], true));

@@ -126,6 +126,9 @@ public static class Program
             case Image image: return image.sprite != null ? "image " + image.sprite.name + (image.color.a < 1 ? " (faded)" : "") : null;
             case SpriteRenderer sprite: return sprite.sprite != null && sprite.enabled ? "sprite " + sprite.sprite.name : null;
             case CanvasGroup group: return group.alpha < 1 ? "alpha " + group.alpha.ToString("0.##", inv) : null;
+            case AudioSource audio: return audio.played.Count > 0 ? "played " + audio.played[audio.played.Count - 1].name : null;
+            case Animator animator: return animator.triggers.Count > 0 ? "triggered " + string.Join(",", animator.triggers) : null;
+            case MeshRenderer mesh: return mesh.enabled ? null : "hidden";
             case WalletController wallet: return "stars " + wallet.stars + ", potions " + wallet.potions;
             default: return null;
         }

@@ -59,9 +59,14 @@ public class WalletController : MonoBehaviour {
 		return true;
 	}
 
+	/// <summary>
+	/// A delayed fade-out lets a fade-in still running finish first.
+	/// </summary>
 	public void Disappear(float delay = 0) {
 		visible = false;
-		LeanTween.cancel(gameObject);
+		if (delay == 0) {
+			LeanTween.cancel(gameObject);
+		}
 		LeanTween.alphaCanvas(group, 0, fadeTime).setDelay(delay);
 	}
 

@@ -35,7 +35,7 @@ public class DetectorTests : GameTest
         Wait(5.5f);
         Vector3 spot = hidden.modelContainer.position;
         Aim(-spot);
-        Wait(4);
+        Wait(5);
         Assert.Equal(DetectorStatus.Cold, scene.detectorStatus);
         Assert.Equal("detector_cold".Localize(), scene.dial.message.text);
         Transform compass = scene.compass.transform;
@@ -159,8 +159,11 @@ public class DetectorTests : GameTest
 
         collection.ModelCaught("brave_card_0");
         collection.ModelCaught("brave_card_1");
-        Wait(3);
         var wallet = Find<WalletController>();
+        Wait(1);
+        Assert.Equal(1, wallet.GetComponent<CanvasGroup>().alpha);
+        Wait(4.2f);
+        Assert.Equal(0, wallet.GetComponent<CanvasGroup>().alpha);
         Assert.Equal(500, wallet.stars);
         Assert.Equal("2", collection.bar.levelText.text);
 

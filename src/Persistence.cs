@@ -14,6 +14,8 @@ public class Persistence {
 	public CardSettings cardSettings = SettingsMethods.Load<CardSettings>();
 
 	// Detector
+	public DetectorSettings detectorSettings = SettingsMethods.Load<DetectorSettings>();
+	public UpgradeSettings upgradeSettings = SettingsMethods.Load<UpgradeSettings>();
 
 	// Mini-games
 	public ScoreSettings scoreSettings = SettingsMethods.Load<ScoreSettings>();

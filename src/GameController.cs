@@ -78,6 +78,12 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
+	void Start() {
+		// Selection menus load their thumbnails from bundles, on paths that don't pass through
+		// Loading.
+		InitializeAssetBundleManager();
+	}
+
 	#region Music
 
 	public void MuteBgm(float fadeTime) {

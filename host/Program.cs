@@ -78,7 +78,7 @@ public static class Program
     }
 
     static Component Find(string type) =>
-        Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == type)
+        Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == type || c.name == type)
         ?? throw new ArgumentException("no " + type + " in the scene");
 
     static object Convert(string s, Type t) =>

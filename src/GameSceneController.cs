@@ -122,7 +122,11 @@ public abstract class GameSceneController : SceneController {
 		}
 	}
 
-	void Update() {
+	/// <summary>
+	/// The back key also in the games without an Update of their own; a second check in the same
+	/// frame finds the transition already going.
+	/// </summary>
+	void LateUpdate() {
 		CheckBackPressed();
 	}
 }

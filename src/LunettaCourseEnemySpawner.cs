@@ -136,9 +136,8 @@ public class LunettaCourseEnemySpawner : MonoBehaviour {
 
     public float SpawnFishBoneThorns(float progress) {
         int flockSize = FlockSize(4, progress);
-        // The angle is drawn a second time below, and that draw is the one that counts; a flat row
-        // also loses one from its length.
-        float angle = Random.value < progress ? 45 : 0;
+        // The row is angled with a chance of progress; a flat row also loses one from its length.
+        float angle = 0;
         if(Random.value < progress) {
             angle = 45;
         } else {

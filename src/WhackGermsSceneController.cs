@@ -149,7 +149,7 @@ public class WhackGermsSceneController : GameSceneController
 	{
 		foreach (WhackGermHoleController h in holes)
 		{
-			if (h.friendly) { return true; }
+			if (h.showing && h.friendly) { return true; }
 		}
 		return false;
 	}

@@ -135,6 +135,8 @@ public static class Program
             case AudioSource audio: return audio.played.Count > 0 ? "played " + audio.played[audio.played.Count - 1].name : null;
             case Animator animator: return animator.triggers.Count > 0 ? "triggered " + string.Join(",", animator.triggers) : null;
             case MeshRenderer mesh: return mesh.enabled ? null : "hidden";
+            case EnergyBarController bar: return "energy " + bar.value.ToString("0.00", inv);
+            case WhackGermHoleController hole: return hole.showing ? (hole.friendly ? "owl" : "germ") : null;
             case WalletController wallet: return "stars " + wallet.stars + ", potions " + wallet.potions;
             default: return null;
         }

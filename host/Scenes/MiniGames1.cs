@@ -16,7 +16,6 @@ static class MiniGames1Scenes
         sc.gameMenu = Builder.Fill(Builder.Create("GameMenu", ui, typeof(GameMenuController)).GetComponent<GameMenuController>());
         sc.energyBar = Builder.Fill(Builder.Create("EnergyBar", ui, typeof(EnergyBarController)).GetComponent<EnergyBarController>());
         sc.energyBar.colors = new[] { Color.red, Color.yellow, Color.green };
-        Builder.Create("view", sc.energyBar.transform, typeof(Text), typeof(EnergyView));
         sc.scoreLabel = Builder.Create("Score", ui, typeof(Text)).GetComponent<Text>();
         sc.plusOnePrefab = Prefab("PlusOne", typeof(RectTransform), typeof(PlusOneController)).GetComponent<PlusOneController>();
         return sc;
@@ -58,7 +57,6 @@ static class MiniGames1Scenes
         {
             var hole = At(h, (i % 3 - 1) * 250, i / 3 * 300 - 150).GetComponent<WhackGermHoleController>();
             hole.plusOne = Builder.Create("plusOne", h.transform, typeof(PlusOneController)).GetComponent<PlusOneController>();
-            Builder.Create("view", h.transform, typeof(Text), typeof(HoleView));
             return Builder.Fill(hole);
         }).ToArray();
         sc.tutorialHole = sc.holes[1];
@@ -175,21 +173,5 @@ static class MiniGames1Scenes
         spawner.coinPrefab = Prefab<LunettaCourseCoinController>("Coin", typeof(SpriteRenderer));
         Trigger<CircleCollider2D>(spawner.coinPrefab.gameObject, new Vector2(1.5f, 1.5f));
         Builder.Fill(sc);
-    }
-}
-
-/// <summary>The bar's length as a number, for `show`.</summary>
-class EnergyView : MonoBehaviour
-{
-    void LateUpdate() => GetComponent<Text>().text = "energy " + GetComponentInParent<EnergyBarController>().value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-}
-
-/// <summary>What shows above a hole's mask, for `show`: a germ or the owl while it is up.</summary>
-class HoleView : MonoBehaviour
-{
-    void LateUpdate()
-    {
-        var hole = GetComponentInParent<WhackGermHoleController>();
-        GetComponent<Text>().text = !hole.showing ? "" : hole.friendly ? "owl" : "germ";
     }
 }

@@ -48,6 +48,7 @@ public static class Program
             case "click": Click(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null); break;
             case "type": Type(w[1], string.Join(" ", w.Skip(2))); break;
             case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Touches.Settle(); break;
+            case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
             case "load": Game.Load(w[1]); break;
             case "offline": Game.Offline(); break;
             case "show": Console.Write(Show()); break;
@@ -117,6 +118,9 @@ public static class Program
             case SpriteRenderer sprite: return sprite.sprite != null && sprite.enabled ? "sprite " + sprite.sprite.name : null;
             case CanvasGroup group: return group.alpha < 1 ? "alpha " + group.alpha.ToString("0.##", inv) : null;
             case WalletController wallet: return "stars " + wallet.stars + ", potions " + wallet.potions;
+            case EnergyBarController bar: return "bar " + bar.value.ToString("0.##", inv);
+            case ParticleSystem particles: return particles.isPlaying ? "playing" : null;
+            case Rigidbody body: return "at " + body.position;
             default: return null;
         }
     }

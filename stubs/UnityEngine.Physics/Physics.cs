@@ -19,7 +19,24 @@ namespace UnityEngine
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode) => velocity += Change(force, mode);
         public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
-        public void AddTorque(Vector3 torque, ForceMode mode) => angularVelocity += Change(torque, mode);
+        /// <summary>Torque and impulse turn by the moment of inertia of the collider's box about the centre of
+        /// mass (world axes), so a body far from its centre of mass turns slowly.</summary>
+        public void AddTorque(Vector3 torque, ForceMode mode)
+        {
+            Vector3 i = Inertia();
+            if (mode == ForceMode.Force || mode == ForceMode.Impulse) torque = new Vector3(torque.x / i.x, torque.y / i.y, torque.z / i.z);
+            angularVelocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? torque * Time.fixedDeltaTime : torque;
+        }
+
+        Vector3 Inertia()
+        {
+            Collider c = GetComponentInChildren<Collider>();
+            Vector3 s = c != null ? c.bounds.size : Vector3.zero;
+            Vector3 d = c != null ? c.bounds.center - (transform.position + transform.rotation * centerOfMass) : Vector3.zero;
+            Vector3 i = new Vector3(s.y * s.y + s.z * s.z, s.x * s.x + s.z * s.z, s.x * s.x + s.y * s.y) / 12
+                + new Vector3(d.y * d.y + d.z * d.z, d.x * d.x + d.z * d.z, d.x * d.x + d.y * d.y);
+            return Vector3.Max(i, Vector3.one * 1e-4f) * mass;
+        }
 
         Vector3 Change(Vector3 f, ForceMode mode) => mode switch
         {

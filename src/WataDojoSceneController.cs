@@ -99,7 +99,7 @@ public class WataDojoSceneController : GameSceneController
 		{
 			// The star held in the hand is kinematic; it flies once let go.
 			star.GetComponent<Rigidbody>().isKinematic = false;
-			star.Shoot(ChargeAmount(), AimAt(finger));
+			star.Shoot(ChargeAmount(), AimAt());
 			finger = null;
 			star = null;
 		}
@@ -115,7 +115,7 @@ public class WataDojoSceneController : GameSceneController
 		return Mathf.Clamp01((Time.time - chargeStart) / chargeTime);
 	}
 
-	Vector3 AimAt(LeanFinger finger)
+	Vector3 AimAt()
 	{
 		var ray = finger.GetRay();
 		RaycastHit hit;

@@ -51,6 +51,7 @@ public static class Program
             case "type": Type(w[1], string.Join(" ", w.Skip(2))); break;
             case "set": Set(w[1], w[2]); break;
             case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Touches.Settle(); break;
+            case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
             case "load": Game.variant = w.Length > 2 ? w[2] : null; Game.Load(w[1]); break;
             case "offline": Game.Offline(); break;
             case "show": Console.Write(Show()); break;
@@ -138,6 +139,8 @@ public static class Program
             case EnergyBarController bar: return "energy " + bar.value.ToString("0.00", inv);
             case WhackGermHoleController hole: return hole.showing ? (hole.friendly ? "owl" : "germ") : null;
             case WalletController wallet: return "stars " + wallet.stars + ", potions " + wallet.potions;
+            case ParticleSystem particles: return particles.isPlaying ? "playing" : null;
+            case Rigidbody body: return "at " + body.position;
             default: return null;
         }
     }

@@ -32,7 +32,6 @@ namespace I2.Loc
             }
         }
 
-        public static string CurrentLanguage { get => names[Current]; set => Current = Array.IndexOf(names, value); }
         public static string CurrentLanguageCode { get => codes[Current]; set => Current = Array.IndexOf(codes, value); }
 
         /// <summary>The term's text in the current language; null for an unknown term.</summary>

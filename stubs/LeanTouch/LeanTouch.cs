@@ -89,7 +89,6 @@ namespace Lean.Touch
         public float Age => (float)(Time.unscaledNow - startTime);
         public bool IsOverGui => false;
         public bool StartedOverGui => false;
-        public Vector2 ScreenDelta => ScreenPosition - LastScreenPosition;
         public Vector2 SwipeScreenDelta => ScreenPosition - StartScreenPosition;
 
         public Ray GetRay(Camera camera = null)
@@ -123,7 +122,6 @@ namespace Lean.Touch
     public static class LeanGesture
     {
         public static Vector2 GetScreenCenter(List<LeanFinger> fingers) => Center(fingers, false);
-        public static Vector2 GetLastScreenCenter(List<LeanFinger> fingers) => Center(fingers, true);
         public static Vector2 GetScreenDelta(List<LeanFinger> fingers) => Center(fingers, false) - Center(fingers, true);
 
         /// <summary>Current over last average distance of the fingers to their centre; 1 for fewer than two.

@@ -5,7 +5,6 @@ namespace DigitalRuby.LightningBolt
 {
     public class LightningBoltScript : MonoBehaviour
     {
-        public GameObject StartObject;
         public GameObject EndObject;
     }
 }

@@ -38,7 +38,6 @@ namespace MovementEffects
         }
 
         public static float LocalTime => Time.time;
-        public static float DeltaTime => Time.deltaTime;
 
         public static float WaitForSeconds(float seconds) => LocalTime + seconds;
 

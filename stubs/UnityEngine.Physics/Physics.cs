@@ -98,19 +98,6 @@ namespace UnityEngine
             new Bounds(transform.TransformPoint(center), Vector3.one * (2 * radius * World.MaxScale(transform, 3)));
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2;
-        public int direction = 1;
-        internal override Bounds Shape()
-        {
-            Vector3 size = Vector3.one * (2 * radius);
-            size[direction] = Mathf.Max(height, 2 * radius);
-            return World.Box(transform, center, size);
-        }
-    }
-
     public class Collision
     {
         public Collider collider { get; internal set; }

@@ -38,8 +38,6 @@ namespace UnityEngine.UI
     {
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
         float min, max = 1, current;
-        public float minValue { get => min; set { min = value; this.value = current; } }
-        public float maxValue { get => max; set { max = value; this.value = current; } }
         public float value
         {
             get => current;

@@ -12,7 +12,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public int pointerId;
-        public Vector2 position, delta, pressPosition;
+        public Vector2 position, delta;
     }
 }

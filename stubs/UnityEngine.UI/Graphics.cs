@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public Material material;
         float fadeFrom, fadeTo, fadeLength, fadeTime = -1;
         bool fadeUnscaled;
@@ -46,7 +45,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Type type;
-        public bool preserveAspect;
         float fill = 1;
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
     }
@@ -65,7 +63,6 @@ namespace UnityEngine.UI
     public class Shadow : UIBehaviour
     {
         public Color effectColor = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance = new Vector2(1, -1);
     }
 
     public class Outline : Shadow { }

@@ -35,8 +35,6 @@ namespace UnityEngine
     {
         Dictionary<string, object> props = new Dictionary<string, object>();
         public Shader shader;
-        public int renderQueue = 2000;
-        public Vector2 mainTextureScale = Vector2.one, mainTextureOffset;
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? "Material"; }
         public Material(Material source)
         {
@@ -46,32 +44,19 @@ namespace UnityEngine
         }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public bool HasProperty(string n) => true;
         public void SetColor(string n, Color c) => props[n] = c;
         public Color GetColor(string n) => props.TryGetValue(n, out object v) && v is Color c ? c : Color.white;
         public void SetFloat(string n, float f) => props[n] = f;
         public float GetFloat(string n) => props.TryGetValue(n, out object v) && v is float f ? f : 0;
         public void SetInt(string n, int i) => props[n] = (float)i;
         public int GetInt(string n) => (int)GetFloat(n);
-        public void SetVector(string n, Vector4 v) => props[n] = v;
-        public Vector4 GetVector(string n) => props.TryGetValue(n, out object v) && v is Vector4 x ? x : Vector4.zero;
         public void SetTexture(string n, Texture t) => props[n] = t;
         public Texture GetTexture(string n) => props.TryGetValue(n, out object v) ? v as Texture : null;
-        public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
-        public void CopyPropertiesFromMaterial(Material m) => props = new Dictionary<string, object>(m.props);
     }
 
     public sealed class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
         public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
-        public int blendShapeCount;
-        public string GetBlendShapeName(int i) => "shape" + i;
-        public int GetBlendShapeIndex(string n) => -1;
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
     }
 
     public sealed class AudioClip : Object
@@ -79,14 +64,11 @@ namespace UnityEngine
         public float length { get; internal set; } = 1;
         public int frequency { get; internal set; } = 44100;
         public int channels { get; internal set; } = 1;
-        public int samples => (int)(length * frequency);
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
-        public bool LoadAudioData() => true;
     }
 
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
 
     public class Texture : Object
@@ -94,8 +76,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
-        public int anisoLevel = 1;
     }
 
     public class Texture2D : Texture
@@ -112,12 +92,9 @@ namespace UnityEngine
         }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain) { }
 
-        public static Texture2D whiteTexture => Filled(Color.white);
-        public static Texture2D blackTexture => Filled(Color.black);
         static Texture2D Filled(Color c) { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(c, 16).ToArray()); return t; }
 
         public Color GetPixel(int x, int y) => data[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) data[y * width + x] = c; }
         public Color[] GetPixels() => data.Select(c => (Color)c).ToArray();
         public Color[] GetPixels(int x, int y, int w, int h)
@@ -143,7 +120,6 @@ namespace UnityEngine
             data = new Color32[w * h];
             return true;
         }
-        public bool Reinitialize(int w, int h) => Resize(w, h);
 
         /// <summary>Copies pixels from RenderTexture.active, or from the screen (the main camera's clear colour).</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -170,14 +146,6 @@ namespace UnityEngine
             return bytes;
         }
 
-        public byte[] EncodeToPNG()
-        {
-            using (var s = new MemoryStream())
-            {
-                new StbImageWriteSharp.ImageWriter().WritePng(TopDownRgba(), width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, s);
-                return s.ToArray();
-            }
-        }
         public byte[] EncodeToJPG() => EncodeToJPG(75);
         public byte[] EncodeToJPG(int quality)
         {
@@ -213,10 +181,7 @@ namespace UnityEngine
         internal void Fill(Color c) => fill = c;
         internal Color Pixel(int x, int y) => fill;
         public bool Create() => true;
-        public bool IsCreated() => true;
         public void Release() { }
-        public static RenderTexture GetTemporary(int w, int h, int depth) => new RenderTexture(w, h, depth);
-        public static void ReleaseTemporary(RenderTexture t) { }
     }
 
     public struct WebCamDevice
@@ -244,7 +209,6 @@ namespace UnityEngine
             : Screen.orientation == ScreenOrientation.PortraitUpsideDown ? 270 : 0;
         public bool videoVerticallyMirrored;
         public bool isPlaying { get; private set; }
-        public bool didUpdateThisFrame => isPlaying;
 
         public WebCamTexture() : this(devices.Length > 0 ? devices[0].name : "", 640, 480) { }
         public WebCamTexture(string deviceName) : this(deviceName, 640, 480) { }
@@ -271,10 +235,8 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Vector4 border;
         public Bounds bounds
         {
             get
@@ -287,11 +249,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
             new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType type) =>
-            Create(texture, rect, pivot, pixelsPerUnit);
     }
-
-    public enum SpriteMeshType { FullRect, Tight }
 
     public static class Resources
     {
@@ -345,7 +303,5 @@ namespace UnityEngine
                     found.Add(new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) });
             return found.ToArray();
         }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object asset) { }
     }
 }

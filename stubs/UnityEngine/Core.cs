@@ -15,17 +15,11 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double now, fixedNow, unscaledNow, levelStart;
+        internal static double now, unscaledNow, levelStart;
         public static float time => (float)now;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime => (float)unscaledNow;
-        public static float realtimeSinceStartup => (float)unscaledNow;
-        public static float timeSinceLevelLoad => (float)(now - levelStart);
-        public static float fixedTime => (float)fixedNow;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
 
@@ -40,7 +34,7 @@ namespace UnityEngine
 
         internal static void Restart()
         {
-            now = fixedNow = unscaledNow = levelStart = 0;
+            now = unscaledNow = levelStart = 0;
             deltaTime = unscaledDeltaTime = 0;
             frameCount = 0;
             timeScale = 1;
@@ -58,11 +52,6 @@ namespace UnityEngine
         {
             get { double a = rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(rng.NextDouble()); return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r)); }
         }
-        public static Vector3 onUnitSphere
-        {
-            get { double z = rng.NextDouble() * 2 - 1, a = rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(1 - z * z); return new Vector3((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)), (float)z); }
-        }
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(rng.NextDouble(), 1 / 3.0);
         public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
         public static Color ColorHSV() => ColorHSV(0, 1, 0, 1, 0, 1);
         public static Color ColorHSV(float hMin, float hMax, float sMin, float sMax, float vMin, float vMax) =>
@@ -75,13 +64,10 @@ namespace UnityEngine
     {
         public static void Log(object message) => Send(message, LogType.Log);
         public static void Log(object message, Object context) => Send(message, LogType.Log);
-        public static void LogFormat(string format, params object[] args) => Send(string.Format(format, args), LogType.Log);
         public static void LogWarning(object message) => Send(message, LogType.Warning);
         public static void LogWarning(object message, Object context) => Send(message, LogType.Warning);
-        public static void LogWarningFormat(string format, params object[] args) => Send(string.Format(format, args), LogType.Warning);
         public static void LogError(object message) => Send(message, LogType.Error);
         public static void LogError(object message, Object context) => Send(message, LogType.Error);
-        public static void LogErrorFormat(string format, params object[] args) => Send(string.Format(format, args), LogType.Error);
         public static void LogException(Exception e) => Application.Log(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception);
         public static void LogException(Exception e, Object context) => LogException(e);
         public static void Assert(bool condition) { if (!condition) Send("Assertion failed", LogType.Assert); }
@@ -96,8 +82,6 @@ namespace UnityEngine
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { English = 10, Italian = 21, Spanish = 34, Unknown = 42 }
 
     public static class Application
     {
@@ -114,20 +98,11 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static bool isFocused { get; internal set; } = true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Italian;
         public static string version => "1.0";
-        public static string identifier => "app.example";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         /// <summary>Every URL passed to OpenURL, in order.</summary>
         public static readonly List<string> openedUrls = new List<string>();
         public static void OpenURL(string url) => openedUrls.Add(url);
@@ -142,23 +117,15 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public struct Resolution { public int width, height, refreshRate; }
-
     public static class Screen
     {
         public static int width { get; set; } = 1024;
         public static int height { get; set; } = 768;
-        public static float dpi { get; set; } = 160;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Rect safeArea => new Rect(0, 0, width, height);
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     public static class Handheld
@@ -171,11 +138,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static bool supportsGyroscope { get; set; } = true;
-        public static bool supportsAccelerometer { get; set; } = true;
-        public static string deviceUniqueIdentifier => "stand-in-device";
-        public static string deviceModel => "stand-in";
-        public static string operatingSystem => "Android (stand-in)";
-        public static int systemMemorySize => 4096;
     }
 
     public static class PlayerPrefs
@@ -215,9 +177,6 @@ namespace UnityEngine
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 
@@ -275,8 +234,6 @@ namespace UnityEngine.SceneManagement
         readonly string sceneName;
         internal Scene(string name) { sceneName = name; }
         public string name => sceneName;
-        public bool isLoaded => sceneName != null;
-        public int buildIndex => -1;
         public bool IsValid() => sceneName != null;
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's coroutines and yield instructions, stepped by PlayerLoop on the simulated
-// clock: null waits a frame, WaitForSeconds the given time, WaitUntil/WaitWhile a condition, a
-// nested IEnumerator runs to its end first, a Coroutine or AsyncOperation until it is done.
+// clock: null waits a frame, WaitForSeconds the given time, a nested IEnumerator (such as a
+// CustomYieldInstruction) runs to its end first, a Coroutine or AsyncOperation until it is done.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,8 +26,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -36,30 +34,11 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly double until;
-        public WaitForSecondsRealtime(float time) { until = Time.unscaledNow + time; }
-        public override bool keepWaiting => Time.unscaledNow < until - 1e-6;
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
         public int priority;
         public event Action<AsyncOperation> completed;
         internal void Complete()
@@ -72,7 +51,6 @@ namespace UnityEngine
 
     static class Coroutines
     {
-        internal enum Phase { Update, EndOfFrame, Fixed }
         static readonly List<Coroutine> running = new List<Coroutine>();
 
         public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
@@ -101,22 +79,20 @@ namespace UnityEngine
 
         public static void Clear() => running.Clear();
 
-        public static void Process(Phase phase)
+        public static void Process()
         {
             foreach (Coroutine c in running.ToArray())
-                if (!c.done && Ready(c, phase)) Step(c);
+                if (!c.done && Ready(c)) Step(c);
         }
 
-        static bool Ready(Coroutine c, Phase phase)
+        static bool Ready(Coroutine c)
         {
             switch (c.wait)
             {
-                case WaitForEndOfFrame _: return phase == Phase.EndOfFrame;
-                case WaitForFixedUpdate _: return phase == Phase.Fixed;
-                case WaitForSeconds _: return phase == Phase.Update && Time.now >= c.waitUntil - 1e-6;
-                case Coroutine other: return phase == Phase.Update && other.done;
-                case AsyncOperation op: return phase == Phase.Update && op.isDone;
-                default: return phase == Phase.Update;
+                case WaitForSeconds _: return Time.now >= c.waitUntil - 1e-6;
+                case Coroutine other: return other.done;
+                case AsyncOperation op: return op.isDone;
+                default: return true;
             }
         }
 

@@ -12,19 +12,16 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position, rawPosition, deltaPosition;
-        public float deltaTime, pressure;
+        public float deltaTime;
         public int tapCount;
         public TouchPhase phase;
     }
-
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
 
     public class Gyroscope
     {
         public bool enabled;
         public Quaternion attitude = Quaternion.identity;
         public Vector3 rotationRate, rotationRateUnbiased, gravity = new Vector3(0, -1, 0), userAcceleration;
-        public float updateInterval;
     }
 
     public enum KeyCode
@@ -48,26 +45,13 @@ namespace UnityEngine
 
         public static readonly Gyroscope gyro = new Gyroscope();
         public static Vector3 acceleration { get; set; } = new Vector3(0, -1, 0);
-        public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
-        public static bool mousePresent => false;
-        public static bool simulateMouseWithTouches { get; set; } = true;
 
-        public static int touchCount => current.Count;
         public static Touch[] touches => current.ToArray();
-        public static Touch GetTouch(int index) => current[index];
         public static Vector3 mousePosition => mouse;
-        public static bool anyKey => held.Count > 0 || current.Count > 0;
-        public static bool anyKeyDown => down.Count > 0 || current.Any(t => t.phase == TouchPhase.Began);
 
         public static bool GetMouseButtonDown(int button) => button == 0 && current.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Began);
-        public static bool GetMouseButtonUp(int button) => button == 0 && current.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Ended);
-        public static bool GetMouseButton(int button) => button == 0 && current.Any(t => t.fingerId == 0 && t.phase != TouchPhase.Ended);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static float GetAxis(string axis) => 0;
 
         /// <summary>Queues a finger event; it takes effect at the start of a later frame.</summary>
         public static void QueueTouch(int finger, Vector2 position, TouchPhase phase) =>

@@ -17,7 +17,6 @@ namespace UnityEngine
         string objectName;
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public HideFlags hideFlags;
         public int GetInstanceID() => instanceId;
         internal Object CloneRaw() { var o = (Object)MemberwiseClone(); o.instanceId = ++nextId; return o; }
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -103,9 +102,6 @@ namespace UnityEngine
         }
     }
 
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public sealed class GameObject : Object
     {
         internal Transform tr;
@@ -135,7 +131,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get => tagName; set => tagName = value; }
         public int layer;
-        public bool isStatic;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !prefab && (tr.parentT == null || tr.parentT.go.activeInHierarchy);
         internal bool IsAsset => tr.root.gameObject.prefab;
@@ -245,9 +240,6 @@ namespace UnityEngine
         }
         public static GameObject FindGameObjectWithTag(string tag) =>
             PlayerLoop.LiveObjects().FirstOrDefault(go => go.tagName == tag && go.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            PlayerLoop.LiveObjects().Where(go => go.tagName == tag && go.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -290,13 +282,11 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) PlayerLoop.EnabledChanged(mb);
             }
         }
-        public bool isActiveAndEnabled => isEnabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started, live;
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -312,17 +302,10 @@ namespace UnityEngine
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => PlayerLoop.AddInvoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => PlayerLoop.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => PlayerLoop.CancelInvokes(this, methodName);
         public bool IsInvoking() => PlayerLoop.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => PlayerLoop.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 
     /// <summary>How Instantiate copies a hierarchy: stand-in components whole, game scripts by Unity's
@@ -389,7 +372,7 @@ namespace UnityEngine
         }
 
         internal static bool Serialized(FieldInfo f) =>
-            !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+            !f.IsInitOnly && !f.IsNotSerialized && f.IsPublic
             && !typeof(Delegate).IsAssignableFrom(f.FieldType);
 
         static Object Remap(Object o, Dictionary<Object, Object> map) => map.TryGetValue(o, out Object m) ? m : o;
@@ -432,20 +415,11 @@ namespace UnityEngine
         public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
         public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
     }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
         public readonly float min, max;
         public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 }

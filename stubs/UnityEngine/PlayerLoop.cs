@@ -1,7 +1,7 @@
 // Stand-in for the Unity player's main loop. The host or a test drives it through Frame(seconds)
 // or Run(seconds): Awake/OnEnable when objects come alive, Start before the first Update,
 // FixedUpdate at fixed steps with the physics after it, Update, coroutines, Invoke, LateUpdate,
-// end-of-frame coroutines, then the deferred Destroy calls and scene loads. Messages are found by
+// then the deferred Destroy calls and scene loads. Messages are found by
 // reflection, private or public, as Unity does. Time moves only here, so runs are repeatable.
 using System;
 using System.Collections;
@@ -61,13 +61,12 @@ namespace UnityEngine
             RunStarts();
             ForLive("Update");
             ProcessInvokes();
-            Coroutines.Process(Coroutines.Phase.Update);
+            Coroutines.Process();
             afterUpdate?.Invoke();
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && go.activeInHierarchy)
                     foreach (Component c in go.components.ToArray()) if (!c.destroyed) c.EngineUpdate();
             ForLive("LateUpdate");
-            Coroutines.Process(Coroutines.Phase.EndOfFrame);
             ProcessDestroys();
             if (pendingScene != null)
             {
@@ -83,11 +82,9 @@ namespace UnityEngine
         static void FixedStep()
         {
             float dt = Time.deltaTime;
-            Time.fixedNow += Time.fixedDeltaTime;
             Time.deltaTime = Time.fixedDeltaTime;
             ForLive("FixedUpdate");
             fixedStep?.Invoke();
-            Coroutines.Process(Coroutines.Phase.Fixed);
             Time.deltaTime = dt;
         }
 

@@ -12,12 +12,10 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder, sortingLayerID;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
+        public int sortingOrder;
         Material shared;
         bool instanced;
 
-        public Material sharedMaterial { get => shared; set { shared = value; instanced = false; } }
         /// <summary>Like Unity, the first read makes this renderer's own copy of the shared material.</summary>
         public Material material
         {
@@ -40,23 +38,15 @@ namespace UnityEngine
             }
             set { material = value.FirstOrDefault(); more = value.Skip(1).ToArray(); moreInstanced = true; }
         }
-        public Material[] sharedMaterials
-        {
-            get => new[] { shared }.Concat(more).ToArray();
-            set { shared = value.FirstOrDefault(); more = value.Skip(1).ToArray(); moreInstanced = false; }
-        }
         public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
         internal override void OnCloned() { instanced = moreInstanced = false; }
     }
-
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
         public bool flipX, flipY;
-        public SpriteDrawMode drawMode;
         public Vector2 size = Vector2.one;
         public override Bounds bounds
         {
@@ -99,41 +89,27 @@ namespace UnityEngine
         Vector3[] points = new Vector3[2];
         public float startWidth = 1, endWidth = 1, widthMultiplier = 1;
         public Color startColor = Color.white, endColor = Color.white;
-        public bool useWorldSpace = true, loop;
-        public int positionCount { get => points.Length; set => System.Array.Resize(ref points, value); }
-        public int numPositions { get => positionCount; set => positionCount = value; }
+        public bool loop;
         public void SetPosition(int index, Vector3 p) => points[index] = p;
-        public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] p) { positionCount = p.Length; p.CopyTo(points, 0); }
-        public int GetPositions(Vector3[] p) { points.CopyTo(p, 0); return points.Length; }
         internal override void OnCloned() { base.OnCloned(); points = (Vector3[])points.Clone(); }
     }
-
-    public enum LightType { Spot, Directional, Point, Area }
 
     public sealed class Light : Behaviour
     {
         public float intensity = 1, range = 10, spotAngle = 30;
         public Color color = Color.white;
-        public LightType type = LightType.Point;
     }
 
     public static class RenderSettings
     {
         public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f);
-        public static bool fog;
-        public static Color fogColor = Color.gray;
     }
-
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
         public bool orthographic;
         public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
         public Rect rect = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture;
         float? fixedAspect;
@@ -142,14 +118,11 @@ namespace UnityEngine
             PlayerLoop.LiveObjects().Where(g => g.CompareTag("MainCamera") && g.activeInHierarchy)
                 .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         public static Camera current => main;
-        public static Camera[] allCameras =>
-            PlayerLoop.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
 
         public int pixelWidth => (int)(Screen.width * rect.width);
         public int pixelHeight => (int)(Screen.height * rect.height);
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
         public float aspect { get => fixedAspect ?? (float)pixelWidth / pixelHeight; set => fixedAspect = value; }
-        public void ResetAspect() => fixedAspect = null;
 
         /// <summary>Half the view's height at distance z in front of the camera.</summary>
         float HalfHeight(float z) => orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
@@ -196,7 +169,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1, spatialBlend, panStereo;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop;
         public float time;
         bool playing;
         double startAt;
@@ -216,8 +189,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
         public void Stop() { playing = false; time = 0; }
         public void Pause() => playing = false;
-        public void UnPause() => playing = clip != null;
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
 
         internal override void EngineUpdate()
         {
@@ -239,27 +210,20 @@ namespace UnityEngine
         public bool IsName(string n) => name == n || (name != null && name.EndsWith("." + n));
     }
 
-    public class RuntimeAnimatorController : Object { }
-
     public sealed class Animator : Behaviour
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         string state = "";
         double stateStart;
         public float speed = 1;
-        public bool applyRootMotion, keepAnimatorControllerStateOnDisable;
-        public RuntimeAnimatorController runtimeAnimatorController;
         /// <summary>Every trigger set, in order.</summary>
         public List<string> triggers = new List<string>();
 
         public void SetTrigger(string n) { parameters[n] = true; triggers.Add(n); }
-        public void ResetTrigger(string n) => parameters[n] = false;
         public void SetBool(string n, bool v) => parameters[n] = v;
         public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && v is bool b && b;
         public void SetFloat(string n, float v) => parameters[n] = v;
         public float GetFloat(string n) => parameters.TryGetValue(n, out object v) && v is float f ? f : 0;
-        public void SetInteger(string n, int v) => parameters[n] = v;
-        public int GetInteger(string n) => parameters.TryGetValue(n, out object v) && v is int i ? i : 0;
         public void Play(string stateName) => Play(stateName, -1, 0);
         public void Play(string stateName, int layer) => Play(stateName, layer, 0);
         public void Play(string stateName, int layer, float normalizedTime) { state = stateName; stateStart = Time.now; }
@@ -267,7 +231,6 @@ namespace UnityEngine
         public void CrossFade(string stateName, float duration, int layer) => Play(stateName);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) =>
             new AnimatorStateInfo { name = state, normalizedTime = (float)(Time.now - stateStart), length = 1, speed = speed };
-        public void Rebind() { parameters.Clear(); state = ""; }
         public void Update(float deltaTime) { }
         internal override void OnCloned()
         {
@@ -305,7 +268,6 @@ namespace UnityEngine
             public bool enabled { get => ps.emitting; set => ps.emitting = value; }
             public MinMaxCurve rateOverTime { get => ps.rate; set => ps.rate = value.constant; }
             public MinMaxCurve rate { get => ps.rate; set => ps.rate = value.constant; }
-            public float rateOverTimeMultiplier { get => ps.rate; set => ps.rate = value; }
         }
         public struct MainModule
         {
@@ -331,11 +293,9 @@ namespace UnityEngine
         public MainModule main => new MainModule { ps = this };
         public Color startColor { get => values.startColor.color; set => values.startColor = value; }
         public float startSize { get => values.startSize.constant; set => values.startSize = value; }
-        public float emissionRate { get => rate; set => rate = value; }
 
         public bool isPlaying => playing;
         public bool isEmitting => playing && emitting;
-        public bool isStopped => !playing;
         public bool isPaused { get; private set; }
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -360,8 +320,6 @@ namespace UnityEngine
             particleCount = 0;
             if (withChildren) foreach (ParticleSystem c in Children()) c.Clear(false);
         }
-        public void Emit(int count) => particleCount += count;
-        public void Simulate(float t) { }
         IEnumerable<ParticleSystem> Children() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
         internal override void EngineUpdate()
         {
@@ -376,16 +334,10 @@ namespace UnityEngine
 
     public sealed class ParticleSystemRenderer : Renderer { }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public bool overrideSorting;
-        public float planeDistance = 100, scaleFactor = 1;
     }
 
     public sealed class CanvasGroup : Component
@@ -402,7 +354,6 @@ namespace UnityEngine
         public float GetAlpha() => alpha;
         public void SetColor(Color c) => color = c;
         public Color GetColor() => color;
-        public bool cull;
     }
 
     public struct LayerMask
@@ -411,12 +362,8 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static int NameToLayer(string n) => System.Array.IndexOf(names, n);
-        public static string LayerToName(int l) => l >= 0 && l < names.Length ? names[l] : "";
-        public static int GetMask(params string[] layers) => layers.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
-    public enum GradientMode { Blend, Fixed }
     public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color c, float t) { color = c; time = t; } }
     public struct GradientAlphaKey { public float alpha, time; public GradientAlphaKey(float a, float t) { alpha = a; time = t; } }
 
@@ -424,7 +371,6 @@ namespace UnityEngine
     {
         public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
         public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-        public GradientMode mode;
         public void SetKeys(GradientColorKey[] colors, GradientAlphaKey[] alphas) { colorKeys = colors; alphaKeys = alphas; }
         public Color Evaluate(float t)
         {
@@ -438,32 +384,9 @@ namespace UnityEngine
             if (t <= keys[0].time) return keys[0].value;
             for (int i = 1; i < keys.Length; i++)
                 if (t <= keys[i].time)
-                    return mode == GradientMode.Fixed ? keys[i].value
-                        : lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+                    return lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
             return keys[keys.Length - 1].value;
         }
     }
 
-    public struct Keyframe
-    {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
-    }
-
-    public class AnimationCurve
-    {
-        public Keyframe[] keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => Linear(t0, v0, t1, v1);
-        public float Evaluate(float t)
-        {
-            if (keys == null || keys.Length == 0) return 0;
-            if (t <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-                if (t <= keys[i].time)
-                    return Mathf.Lerp(keys[i - 1].value, keys[i].value, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, t));
-            return keys[keys.Length - 1].value;
-        }
-    }
 }

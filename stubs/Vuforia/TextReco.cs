@@ -29,7 +29,6 @@ namespace Vuforia
         {
             if (!handlers.Contains(handler)) handlers.Add(handler);
         }
-        public bool UnregisterTextRecoEventHandler(ITextRecoEventHandler handler) => handlers.Remove(handler);
 
         /// <summary>The camera reads a word; returns whether it was reported to a handler.</summary>
         public static bool SeeWord(string word)

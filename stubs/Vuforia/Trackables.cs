@@ -23,7 +23,6 @@ namespace Vuforia
         {
             if (!handlers.Contains(handler)) handlers.Add(handler);
         }
-        public bool UnregisterTrackableEventHandler(ITrackableEventHandler handler) => handlers.Remove(handler);
 
         /// <summary>Moves the target to a new status and tells each handler, if the status changed.</summary>
         public void SetStatus(Status next)

@@ -72,7 +72,6 @@ namespace Vuforia
         internal WordList(TextTracker tracker) { this.tracker = tracker; }
 
         public WordFilterMode FilterMode { get; private set; }
-        public IEnumerable<string> FilterList => filter.ToArray();
 
         public bool SetFilterMode(WordFilterMode mode)
         {

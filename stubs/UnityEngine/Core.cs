@@ -126,6 +126,15 @@ namespace UnityEngine
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
+
+        internal static void Restart()
+        {
+            width = 1024;
+            height = 768;
+            orientation = ScreenOrientation.LandscapeLeft;
+            sleepTimeout = SleepTimeout.SystemSetting;
+            autorotateToPortrait = autorotateToLandscapeLeft = autorotateToLandscapeRight = true;
+        }
     }
 
     public static class Handheld

@@ -306,6 +306,7 @@ namespace UnityEngine
             fixedAccumulator = 0;
             Coroutines.Clear();
             Time.Restart();
+            Screen.Restart();
             Input.Clear();
             onReset?.Invoke();
         }

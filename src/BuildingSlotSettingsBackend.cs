@@ -8,11 +8,6 @@ public class BuildingSlotSettingsBackend : ISettings {
 	public string fileName { get; set; } = "buildingslots.json";
 
 	public BuildingSlotDataBackend GetBuildingSlotOrCreate(int slotId) {
-		BuildingSlotDataBackend slot = buildingSlots.Find(s => s.slotId == slotId);
-		if (slot == null) {
-			slot = new BuildingSlotDataBackend { slotId = slotId };
-			buildingSlots.Add(slot);
-		}
-		return slot;
+		return buildingSlots.FindOrAdd(s => s.slotId == slotId, () => new BuildingSlotDataBackend { slotId = slotId });
 	}
 }

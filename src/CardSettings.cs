@@ -11,11 +11,6 @@ public class CardSettings : ISettings {
 	public string fileName { get; set; } = "cards.json";
 
 	public CardData GetCardOrCreate(int id) {
-		CardData data = cards.Find(c => c.id == id);
-		if (data == null) {
-			data = new CardData { id = id };
-			cards.Add(data);
-		}
-		return data;
+		return cards.FindOrAdd(c => c.id == id, () => new CardData { id = id });
 	}
 }

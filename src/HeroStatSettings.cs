@@ -11,11 +11,6 @@ public class HeroStatSettings : ISettings {
 	public string fileName { get; set; } = "herostats.json";
 
 	public HeroStatData GetStatOrCreate(int userId, int heroKey, int statIndex, float initialProgress) {
-		HeroStatData data = stats.Find(s => s.userId == userId && s.heroKey == heroKey && s.statIndex == statIndex);
-		if (data == null) {
-			data = new HeroStatData { userId = userId, heroKey = heroKey, statIndex = statIndex, progress = initialProgress };
-			stats.Add(data);
-		}
-		return data;
+		return stats.FindOrAdd(s => s.userId == userId && s.heroKey == heroKey && s.statIndex == statIndex, () => new HeroStatData { userId = userId, heroKey = heroKey, statIndex = statIndex, progress = initialProgress });
 	}
 }

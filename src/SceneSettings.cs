@@ -8,11 +8,6 @@ public class SceneSettings : ISettings {
 	public string fileName { get; set; } = "scenes.json";
 
 	public SceneData GetSceneOrCreate(string sceneName) {
-		SceneData data = scenes.Find(s => s.sceneName == sceneName);
-		if (data == null) {
-			data = new SceneData { sceneName = sceneName };
-			scenes.Add(data);
-		}
-		return data;
+		return scenes.FindOrAdd(s => s.sceneName == sceneName, () => new SceneData { sceneName = sceneName });
 	}
 }

@@ -11,11 +11,6 @@ public class ScoreSettings : ISettings {
 	public string fileName { get; set; } = "scores.json";
 
 	public ScoreData GetScoreOrCreate(string sceneName) {
-		ScoreData data = scores.Find(s => s.sceneName == sceneName);
-		if (data == null) {
-			data = new ScoreData { sceneName = sceneName };
-			scores.Add(data);
-		}
-		return data;
+		return scores.FindOrAdd(s => s.sceneName == sceneName, () => new ScoreData { sceneName = sceneName });
 	}
 }

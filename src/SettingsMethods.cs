@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -17,6 +19,18 @@ public static class SettingsMethods {
 			JsonUtility.FromJsonOverwrite(File.ReadAllText(path), settings);
 		}
 		return settings;
+	}
+
+	/// <summary>
+	/// The record that matches, or a new one added to the list.
+	/// </summary>
+	public static T FindOrAdd<T>(this List<T> records, Predicate<T> match, Func<T> create) where T : class {
+		T record = records.Find(match);
+		if (record == null) {
+			record = create();
+			records.Add(record);
+		}
+		return record;
 	}
 
 	static string FilePath(ISettings settings) {

@@ -11,11 +11,6 @@ public class UpgradeSettings : ISettings {
 	public string fileName { get; set; } = "upgrades.json";
 
 	public UpgradeData GetUpgradeOrCreate(int ownerId, string upgrade) {
-		UpgradeData data = upgrades.Find(u => u.ownerId == ownerId && u.upgrade == upgrade);
-		if (data == null) {
-			data = new UpgradeData { ownerId = ownerId, upgrade = upgrade };
-			upgrades.Add(data);
-		}
-		return data;
+		return upgrades.FindOrAdd(u => u.ownerId == ownerId && u.upgrade == upgrade, () => new UpgradeData { ownerId = ownerId, upgrade = upgrade });
 	}
 }

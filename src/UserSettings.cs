@@ -12,12 +12,7 @@ public class UserSettings : ISettings {
 	public string fileName { get; set; } = "users.json";
 
 	public UserData GetUserOrCreate(int id) {
-		UserData user = users.Find(u => u.id == id);
-		if (user == null) {
-			user = new UserData(id);
-			users.Add(user);
-		}
-		return user;
+		return users.FindOrAdd(u => u.id == id, () => new UserData(id));
 	}
 
 	public int NextAvailableId() {

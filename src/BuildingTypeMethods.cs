@@ -9,6 +9,8 @@ public static class BuildingTypeMethods {
 			return Scenes.Dentist;
 		case BuildingType.Pediatrician:
 			return Scenes.Pediatrician;
+		case BuildingType.BloodSampling:
+			// Blood sampling has no scene of its own: its building opens the hospital.
 		case BuildingType.Hospital:
 			return Scenes.Hospital;
 		case BuildingType.VaccineCenter:

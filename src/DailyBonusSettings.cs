@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 [Serializable]
 public class DailyBonusSettings : ISettings {
-	public List<DailyBonusData> bonuses;
+	public List<DailyBonusData> bonuses = new List<DailyBonusData>();
 
 	public string fileName { get; set; } = "dailybonuses.json";
 

@@ -265,7 +265,9 @@ public class HealthyActivitiesSceneController : SceneController {
 	}
 
 	void SelectUser(int id) {
-		GameController.instance.persistence.userSettings.loggedUser = id;
+		var settings = GameController.instance.persistence.userSettings;
+		settings.loggedUser = id;
+		SettingsMethods.Save(settings);
 		UpdateCheckMarks();
 		heroSetup = false;
 		ViewMode();

@@ -105,7 +105,7 @@ public class NewAlbumSceneController : SceneController, ISwipeControllerListener
         var start = currentPageIndex * cardsInPage.Length;
         for (var i = 0; i < cardsInPage.Length; i++)
         {
-            cardsInPage[i].GetComponent<NewCardController>().Setup(deck.cards[cardsOrder[start + i]]);
+            cardsInPage[i].GetComponent<NewCardController>().Setup(SavedCard(cardsOrder[start + i]));
         }
         pageNumber.text = (currentPageIndex + 1).ToString();
         UpdateButtons();
@@ -116,9 +116,20 @@ public class NewAlbumSceneController : SceneController, ISwipeControllerListener
         // The details replace the menu's showcase of random cards
         selectedCardId = id;
         cardDetail.StopAllCoroutines();
-        cardDetail.GetComponentInChildren<NewCardController>().Setup(deck.cards[id]);
-        cardDetail.GetComponentInChildren<CardDetailsController>().Setup(deck.cards[id]);
+        var card = SavedCard(id);
+        cardDetail.GetComponentInChildren<NewCardController>().Setup(card);
+        cardDetail.GetComponentInChildren<CardDetailsController>().Setup(card);
         cardDetail.Appear();
+    }
+
+    /// <summary>
+    /// A card with its saved unlocked state, since the cards scene unlocks through the other deck.
+    /// </summary>
+    private NewCard SavedCard(int id)
+    {
+        var card = deck.cards[id];
+        card.unlocked = GameController.instance.persistence.cardSettings.GetCardOrCreate(id).unlocked;
+        return card;
     }
 
     public void PurchaseCard()

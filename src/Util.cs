@@ -61,10 +61,17 @@ public static class Util {
 	#region Coroutines
 
 	/// <summary>
-	/// Runs a MEC coroutine tagged with the owner's instance id, so KillCoroutines(owner) stops it.
+	/// Runs a MEC coroutine tagged with the owner's instance id, so KillCoroutines(owner) stops it,
+	/// and linked to the owner, so it ends once the owner is destroyed.
 	/// </summary>
 	public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, GameObject owner) {
-		return Timing.RunCoroutine(coroutine, owner.GetInstanceID().ToString());
+		return Timing.RunCoroutine(CancelWith(coroutine, owner), owner.GetInstanceID().ToString());
+	}
+
+	static IEnumerator<float> CancelWith(IEnumerator<float> coroutine, GameObject owner) {
+		while (owner != null && coroutine.MoveNext()) {
+			yield return coroutine.Current;
+		}
 	}
 
 	public static void KillCoroutines(GameObject owner) {

@@ -132,6 +132,18 @@ public class CardsTests : GameTest
         Assert.Equal(50, Find<WalletController>().stars);
         Assert.False(GameController.instance.newdeck.cards[8].unlocked);
         Assert.True(menu.visible);
+
+        // A card that the AR cards scene unlocks (Sorriso, 3) is then owned here too.
+        Click("NewAlbumSceneController.OnArButtonClick");
+        Wait(3f);
+        TrackableBehaviour.SetStatus("lilla_smile", true);
+        Wait(4.5f);
+        Click("CardsSceneController.GoBack");
+        Wait(3f);
+        album = Find<NewAlbumSceneController>();
+        Assert.False(album.cardsInPage[3].GetComponent<NewCardController>().padlock.activeSelf);
+        album.SelectCard(3);
+        Assert.False(album.cardDetail.GetComponentInChildren<CardDetailsController>().purchase.activeSelf);
         NoErrors();
     }
 

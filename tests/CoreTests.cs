@@ -40,6 +40,12 @@ public class CoreTests : GameTest
         Wait(1.1f);
         Assert.Equal(Heroes.Lunetta, GameController.instance.selectedHeroIsland);
         Assert.Equal("islanddetail", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+        // The carousel's broom flies from 3 s on, but not once its scene is left.
+        Click("IslandDetailSceneController.GoToIslandLunetta");
+        Wait(3f);
+        Assert.Equal("silvania", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        NoErrors();
     }
 
     [Fact]
@@ -97,6 +103,9 @@ public class CoreTests : GameTest
         Assert.True(GameController.instance.assetBundleManagerInitialized);
         Assert.Contains("posters", Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>().GetActiveDataSets().Select(d => d.Name).FirstOrDefault() ?? "");
         NoErrors();
+        // The target's bundles were fetched: they are there with the server gone.
+        Game.Offline();
+        Assert.All(Scenes.MagicDetector.AssetBundlesNeeded(), b => Assert.True(AssetBundles.AssetBundleManager.LoadAssetAsync(b, null, null).IsDone()));
     }
 
     [Fact]

@@ -94,6 +94,7 @@ public class HealthyTests : GameTest
         Assert.Equal(0, GameController.instance.loggedUser);
         Assert.Equal("anna maria", Find<HealthyActivitiesSceneController>().userName.text);
         Assert.Equal(2, SettingsMethods.Load<UserSettings>().users.Count);
+        Assert.Equal(0, SettingsMethods.Load<UserSettings>().loggedUser);
         NoErrors();
     }
 
@@ -297,7 +298,6 @@ public class HealthyTests : GameTest
         bool percheSi = false;
         PlayerLoop.sceneBuilders["perchesi"] = () => percheSi = true;
         Login("anna");
-        Bonuses.SetupIfNeeded();
         Game.Load("washinghandsdoctor");
         Wait(2);
         Assert.Equal("washingHands_greetings".Localize(), Message(Find<WashingHandsDoctorController>()));

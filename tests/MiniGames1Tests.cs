@@ -68,6 +68,8 @@ public class MiniGames1Tests : GameTest
     [Fact]
     public void LowerScoreKeepsTopScoreAndBackKeyLeavesGame()
     {
+        // Opened from a blood-sampling studio, whose building opens the hospital.
+        GameController.instance.studio = new CustomStudioDescriptor(new BuildingSlotDataBackend { buildingType = (int)BuildingType.BloodSampling });
         var sc = Play<WhackGermsSceneController>("whackgerms", 3);
         Assert.True(Until(() => sc.holes.Any(h => h.showing && !h.friendly)));
         sc.holes.First(h => h.showing && !h.friendly).Hit();
@@ -84,7 +86,7 @@ public class MiniGames1Tests : GameTest
         Input.QueueKey(KeyCode.Escape);
         Touches.Settle();
         Wait(1.5f);
-        Assert.Equal("world", SceneManager.GetActiveScene().name);
+        Assert.Equal("hospital", SceneManager.GetActiveScene().name);
         NoErrors();
     }
 

@@ -240,6 +240,13 @@ public class MiniGames2Tests : GameTest
         Hold(left);
         Wait(0.2f);
         Assert.NotNull(Find<WataDojoStarController>());
+
+        // Back mid-round: the round's waves end with the scene.
+        Release(left);
+        Input.QueueKey(KeyCode.Escape);
+        Touches.Settle();
+        Wait(10);
+        Assert.NotNull(Find<WorldSceneController>());
         NoErrors();
     }
 }

@@ -125,7 +125,7 @@ static class WorldScenes
 		var scene = Builder.Scene<IslandSceneController>(id);
 		scene.prevScene = Scenes.IslandDetail;
 		Util.FindAssetsIndex().prefabs = Enum.GetValues(typeof(BuildingType)).Cast<BuildingType>().Skip(1)
-			.Select(t => Building(PlayerLoop.Prefab(t.Name()), typeof(CustomBuildingController), t == BuildingType.BloodSampling ? Scenes.Hospital : t.GetScene()))
+			.Select(t => Building(PlayerLoop.Prefab(t.Name()), typeof(CustomBuildingController), t.GetScene()))
 			.ToArray();
 		GameObject site = PlayerLoop.Prefab("constructionSite");
 		Builder.Add<SpriteRenderer>(site);

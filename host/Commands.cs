@@ -13,7 +13,9 @@ public static class Commands
         switch (w[0])
         {
             case "track":
-                if (Vuforia.TrackableBehaviour.SetStatus(w[1], w[2] == "found") == 0) Console.WriteLine("no target " + w[1]);
+                var status = w[2] == "found" ? Vuforia.TrackableBehaviour.Status.TRACKED : w[2] == "lost" ? Vuforia.TrackableBehaviour.Status.NO_POSE
+                    : (Vuforia.TrackableBehaviour.Status)Enum.Parse(typeof(Vuforia.TrackableBehaviour.Status), w[2], true);
+                if (Vuforia.TrackableBehaviour.SetStatus(w[1], status) == 0) Console.WriteLine("no target " + w[1]);
                 break;
             case "word":
                 if (!Vuforia.TextRecoBehaviour.SeeWord(w[1])) Console.WriteLine("the camera doesn't recognise " + w[1]);

@@ -42,12 +42,18 @@ public class CardVuforiaEventHandler : MonoBehaviour, ITrackableEventHandler {
 		TrackableBehaviour.Status previousStatus,
 		TrackableBehaviour.Status newStatus) {
 
+		bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
+			previousStatus == TrackableBehaviour.Status.TRACKED ||
+			previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
+
 		if (newStatus == TrackableBehaviour.Status.DETECTED ||
 			newStatus == TrackableBehaviour.Status.TRACKED ||
 			newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED) {
-			OnTrackingFound();
+			if (!wasFound) {
+				OnTrackingFound();
+			}
 		}
-		else {
+		else if (wasFound) {
 			OnTrackingLost();
 		}
 	}

@@ -30,10 +30,16 @@ public class CertificateVuforiaEventHandler : MonoBehaviour, ITrackableEventHand
 		TrackableBehaviour.Status previousStatus,
 		TrackableBehaviour.Status newStatus) {
 
+		bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
+			previousStatus == TrackableBehaviour.Status.TRACKED ||
+			previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
+
 		if (newStatus == TrackableBehaviour.Status.DETECTED ||
 			newStatus == TrackableBehaviour.Status.TRACKED ||
 			newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED) {
-			OnTrackingFound();
+			if (!wasFound) {
+				OnTrackingFound();
+			}
 		}
 		else {
 			OnTrackingLost();

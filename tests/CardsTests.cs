@@ -185,6 +185,8 @@ public class CardsTests : GameTest
         Assert.True(Model("brave_beam").GetComponent<MeshRenderer>().enabled);
         Assert.Equal(0, GameController.instance.albumSelectedCard);
 
+        TrackableBehaviour.SetStatus("lunetta_kiss", TrackableBehaviour.Status.EXTENDED_TRACKED);
+        TrackableBehaviour.SetStatus("lunetta_kiss", TrackableBehaviour.Status.LIMITED);
         TrackableBehaviour.SetStatus("lunetta_kiss", false);
         Wait(0.1f);
         Assert.False(kiss.GetComponent<MeshRenderer>().enabled);

@@ -36,10 +36,13 @@ namespace Vuforia
 
         /// <summary>The camera finds (TRACKED) or loses (NO_POSE) every live target of that name;
         /// returns how many targets there were.</summary>
-        public static int SetStatus(string trackableName, bool found)
+        public static int SetStatus(string trackableName, bool found) => SetStatus(trackableName, found ? Status.TRACKED : Status.NO_POSE);
+
+        /// <summary>Moves every live target of that name to the status; returns how many targets there were.</summary>
+        public static int SetStatus(string trackableName, Status status)
         {
             TrackableBehaviour[] targets = FindObjectsOfType<TrackableBehaviour>().Where(t => t.TrackableName == trackableName).ToArray();
-            foreach (TrackableBehaviour t in targets) t.SetStatus(found ? Status.TRACKED : Status.NO_POSE);
+            foreach (TrackableBehaviour t in targets) t.SetStatus(status);
             return targets.Length;
         }
 

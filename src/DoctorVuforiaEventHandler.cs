@@ -40,12 +40,20 @@ public class DoctorVuforiaEventHandler : MonoBehaviour, ITrackableEventHandler
         TrackableBehaviour.Status newStatus)
     {
         // Only these three statuses count as found; every other status, including NOT_FOUND, runs
-        // the lost path.
+        // the lost path. A move between two of them (e.g. tracked to extended tracked) is no new
+        // find.
+        bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
+            previousStatus == TrackableBehaviour.Status.TRACKED ||
+            previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
+
         if (newStatus == TrackableBehaviour.Status.DETECTED ||
             newStatus == TrackableBehaviour.Status.TRACKED ||
             newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
         {
-            OnTrackingFound();
+            if (!wasFound)
+            {
+                OnTrackingFound();
+            }
         }
         else
         {

@@ -71,6 +71,8 @@ public class TutorialController : MonoBehaviour {
             return;
         }
         started = true;
+        // A Reset still pending from the last stop would end this run.
+        CancelInvoke("Reset");
         if (showSkipButton) {
             // Set bottom placement fo Skip button
             skip.GetComponent<RectTransform>().anchoredPosition = new Vector2(-50f, -50f);

@@ -25,6 +25,12 @@ public class CoreTests : GameTest
         Click("TutorialController.StopTutorial");
         Wait(1f);
         Assert.Equal(0f, Find<BlackMaskController>().GetComponent<CanvasGroup>().alpha);
+        // A tutorial started again within the second after a stop runs on.
+        Click("WorldSceneController.StartTutorial", "true");
+        Click("TutorialController.StopTutorial");
+        Click("WorldSceneController.StartTutorial", "true");
+        Wait(2f);
+        Assert.True(Find<TutorialController>().skip.interactable);
 
         Restart("world");
         Wait(8f);

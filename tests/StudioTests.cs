@@ -41,6 +41,7 @@ public class StudioTests : GameTest
         GameObject doctor = GameObject.Find("DocPotion");
         var mesh = doctor.GetComponentInChildren<SkinnedMeshRenderer>();
         TrackableBehaviour.SetStatus("docpotion", true);
+        TrackableBehaviour.SetStatus("docpotion", TrackableBehaviour.Status.EXTENDED_TRACKED);
         Wait(1.6f);
         Assert.True(doctor.GetComponent<Animator>().GetBool("Tracked"));
         Assert.True(mesh.enabled);

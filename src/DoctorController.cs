@@ -11,6 +11,7 @@ public class DoctorController : MonoBehaviour {
     private Animator anim;
     
     bool talking = false;
+    bool lipsMoving = false;
 
 	/// <summary>
 	/// Needs an Animator on this object and a SkinnedMeshRenderer and BalloonController among its
@@ -60,6 +61,7 @@ public class DoctorController : MonoBehaviour {
         this.balloon.StopTalking();
 
         this.talking = false;
+        this.lipsMoving = false;
         // Stops the lip and eye coroutines before the blend shapes are reset, so none can
         // overwrite the reset.
         Util.KillCoroutines(this.gameObject);
@@ -73,13 +75,18 @@ public class DoctorController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The guard keeps more than one lip loop from running.
+    /// The guards keep more than one lip loop from running: a loop still in its last cycle sees
+    /// talking again and goes on.
     /// </summary>
     public void StartTalking() {
         if (this.talking) {
             return;
         }
         this.talking = true;
+        if (this.lipsMoving) {
+            return;
+        }
+        this.lipsMoving = true;
 
         Util.RunCoroutine(this.MoveLips(), this.gameObject);
     }
@@ -102,6 +109,7 @@ public class DoctorController : MonoBehaviour {
         Util.RunCoroutine(Util.LerpBlendShape(mesh, 2, factor, 0, duration), this.gameObject);
         yield return Util.RunAndWaitCoroutine(Util.LerpBlendShape(this.mesh, 0, 0, 100, duration), this.gameObject);
 
+        this.lipsMoving = this.talking;
         if (this.talking) {
             Util.RunCoroutine(this.MoveLips(), this.gameObject);
         }

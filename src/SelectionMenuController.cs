@@ -61,7 +61,10 @@ public class SelectionMenuController : MenuController {
 		// A null request leaves the item with its prefab image.
 		if (request != null) {
 			yield return StartCoroutine(request);
-			item.image.sprite = request.GetAsset<Sprite>();
+			// Setup for another type destroys the items whose thumbnails are still loading.
+			if (item != null) {
+				item.image.sprite = request.GetAsset<Sprite>();
+			}
 		}
     }
 

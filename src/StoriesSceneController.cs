@@ -90,6 +90,7 @@ public class StoriesSceneController : SceneController
 
         this.video.prepareCompleted -= OnVideoReady;
         this.video.loopPointReached -= OnVideoComplete;
+        this.video.frameReady -= OnVideoFrame;
     }
 
     void OnFingerDown(LeanFinger finger)

@@ -23,6 +23,7 @@ public class BackendController : MonoBehaviour {
             var json = JsonUtility.FromJson<StudiosIndex>(www.downloadHandler.text);
             callback(json);
         }
+        www.Dispose();
     }
     
     /// <summary>
@@ -42,6 +43,7 @@ public class BackendController : MonoBehaviour {
             var json = JsonUtility.FromJson<StudioJson>(www.downloadHandler.text);
             callback(json);
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ public class Constants {
 	/// <summary>
 	/// Every service URL below is built from this root.
 	/// </summary>
-	public static string rootUrl = "http://www.app.example/";
+	public static string rootUrl = "https://www.app.example/";
 	/// <summary>
 	/// {0} is filled in with a string.Format argument.
 	/// </summary>

@@ -23,7 +23,7 @@ public class DepthHoleController : MonoBehaviour {
         }
         else {
             this.transform.localScale = Vector3.zero;
-            this.SetStretch(0);
+            this.UpdateShape(0);
         }
 	}
 
@@ -47,8 +47,7 @@ public class DepthHoleController : MonoBehaviour {
     }
 
     /// <summary>
-    /// animating is cleared only by Done. A call while already in the target state, or an Open with
-    /// zero stretch, never clears it.
+    /// animating is cleared only by Done. A call while already in the target state never clears it.
     /// </summary>
     public void Toggle() {
         if (this.animating) {
@@ -73,11 +72,14 @@ public class DepthHoleController : MonoBehaviour {
         // Takes one second per 6 units of stretch, so a stretch of 3 takes 0.5 s.
         float stretchDuration = this.stretch / 6;
 
-        LeanTween.scale(this.gameObject, this.openScale, 0.5f).setEaseInSine();
+        LTDescr scale = LeanTween.scale(this.gameObject, this.openScale, 0.5f).setEaseInSine();
 
         if (this.stretch > 0) {
             // Stretching starts after the 0.5 s scale-up so the hole grows first and then widens.
             LeanTween.value(0, this.stretch, stretchDuration).setDelay(0.5f).setEaseOutSine().setOnUpdate(this.UpdateShape).setOnComplete(this.Done);
+        }
+        else {
+            scale.setOnComplete(this.Done);
         }
     }
 

@@ -83,8 +83,8 @@ public class MagicWordSceneController : SceneController
     }
 
     /// <summary>
-    /// Retries until the backend answers with code 0, with no cap on attempts. The delay goes 0, 1,
-    /// 2, 4, 8 seconds and keeps doubling.
+    /// Retries until the backend answers with code 0 and a studio, with no cap on attempts. The
+    /// delay goes 0, 1, 2, 4, 8 seconds and keeps doubling.
     /// </summary>
     private IEnumerator<float> RetrieveActiveStudios(int backoff = 0)
     {
@@ -92,7 +92,7 @@ public class MagicWordSceneController : SceneController
         yield return Timing.WaitForSeconds(backoff);
         StartCoroutine(BackendController.ActiveStudios((StudiosIndex studios) =>
         {
-            if (studios == null || studios.code != 0)
+            if (studios == null || studios.code != 0 || studios.studios.Length == 0)
             {
                 // The first retry waits 1 second, since doubling a zero delay would keep it at
                 // zero.

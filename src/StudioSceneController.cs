@@ -204,8 +204,14 @@ public class StudioSceneController : SceneController
     IEnumerator<float> RetrieveStoriesIndex() {
         WWW www = new WWW(Constants.storiesUrl + "index.json");
         yield return Timing.WaitUntilDone(www);
+        // A failed download leaves the index missing, so the next click downloads it again.
+        if (!Util.EmptyString(www.error)) {
+            www.Dispose();
+            yield break;
+        }
         // The response is trimmed before JSON parsing.
         var index = JsonUtility.FromJson<StoriesIndex>(www.text.Trim());
+        www.Dispose();
         GameController.instance.stories = index;
         PopulateStories ();
     }

@@ -76,9 +76,20 @@ public class StudioTests : GameTest
         Game.Load("magicword");
         var scene = Find<MagicWordSceneController>();
         Click("TutorialController.StopTutorial");
+        scene.hole.SetStretch(0);
+        Click("MagicWordSceneController.ToggleMode");
+        Wait(0.6f);
+        Click("MagicWordSceneController.ToggleMode");
+        Wait(0.6f);
         Click("MagicWordSceneController.ToggleMode");
         Assert.True(scene.magicWord.interactable);
         Assert.False(scene.confirm.interactable);
+        var closed = Builder.Fill(Builder.Create("ClosedHole", null, typeof(DepthHoleController)).GetComponent<DepthHoleController>());
+        closed.stretch = 3;
+        Wait(0.1f);
+        closed.Toggle();
+        Wait(1.1f);
+        Assert.Equal(3f, closed.center.transform.localScale.x);
 
         Type("pippo");
         Assert.True(scene.confirm.interactable);
@@ -218,6 +229,9 @@ public class StudioTests : GameTest
         Wait(0.6f);
         Assert.Equal(8, Find<StudioEmblemController>().logo.sprite.texture.width);
         Assert.Equal(1f, Find<StudioEmblemController>().logo.color.a);
+        Click("StudioSceneController.OnStoriesClick");
+        Wait(0.1f);
+        NoErrors();
 
         Restart("world");
         SetStudio(BuildingType.Pediatrician, "nologo");

@@ -1,5 +1,5 @@
 // Host commands that reach the plug-in stand-ins: AR targets, text recognition, physics messages,
-// the gyroscope and the screen's orientation.
+// the gyroscope, the device's cameras and the screen's orientation.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -27,6 +27,9 @@ public static class Commands
             case "gyro":
                 if (w[1] == "none") SystemInfo.supportsGyroscope = false;
                 else Input.gyro.attitude = Quaternion.Euler(F(w[1]), F(w[2]), F(w[3]));
+                break;
+            case "camera":
+                WebCamTexture.devices = Array.FindAll(WebCamTexture.devices, d => d.isFrontFacing == (w[1] == "front"));
                 break;
             case "orientation":
                 if (!Turn((ScreenOrientation)Enum.Parse(typeof(ScreenOrientation), w[1], true))) Console.WriteLine("the screen is locked");

@@ -244,6 +244,8 @@ public class HealthyActivitiesSceneController : SceneController {
 		data.Copy(user);
 		settings.loggedUser = id;
 		SettingsMethods.Save(settings);
+		UpdateCheckMarks();
+		heroSetup = false;
 
 		GoToActivitiesSection();
 		if (createMode) {

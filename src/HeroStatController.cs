@@ -31,6 +31,12 @@ public class HeroStatController : MonoBehaviour {
 	}
 
 	public void Increase() {
+		// A level-up that the previous tween has not reached yet is shown now, as that tween is
+		// cancelled below.
+		if (willLevelUp) {
+			UpdateStat(1 + progress);
+		}
+
 		// Get new value
 		float value = progress + 1f / (level + 1);
 		// Reaching about 1 levels up; the value goes above 1 so the tween runs across the full

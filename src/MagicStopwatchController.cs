@@ -67,7 +67,7 @@ public class MagicStopwatchController : MonoBehaviour
 		// Resumes from the fraction of the minute already done. The final round ends early at the
 		// leftover fraction; 150 seconds ends its last round at 0.5.
 		float from = (currentTime / 60) % 1;
-		float to = Mathf.Clamp01((duration - currentTime) / 60);
+		float to = Mathf.Clamp01((duration - currentRound * 60) / 60);
 		ltId = LeanTween
 			.value(from, to, (to - from) * 60)
 			.setOnUpdate(UpdateRound)
@@ -91,12 +91,13 @@ public class MagicStopwatchController : MonoBehaviour
 
 	private void EndRound()
 	{
-		// Compares before incrementing, so the last call lets currentRound equal rounds before
-		// completion fires.
-		if (currentRound < rounds) {
+		// The last round completes; currentRound is then set to rounds, so the count shows 0.
+		if (currentRound + 1 < rounds) {
 			currentRound++;
 			StartRound();
 		} else {
+			currentRound = rounds;
+			UpdateRemainingRounds();
 			if (onComplete != null) {
 				onComplete();
 			}

@@ -27,9 +27,9 @@ public class PoweringUpBarController: MonoBehaviour {
 
 	public void SetChargeTime(float time) {
 		// Time is scaled so that 300 counts as one ideal level; the curve flattens toward 3.5
-		// ideal levels (about 30.6), so level 1 needs about 17.6 units and later levels take
-		// longer.
-		float idealLevel = time / 300;
+		// ideal levels (about 30.6), where it stays, so level 1 needs about 17.6 units and later
+		// levels take longer.
+		float idealLevel = Mathf.Min(time / 300, 3.5f);
 		float realLevel = -2.5f * idealLevel * idealLevel + 17.5f * idealLevel;
 		powerLevel = Mathf.FloorToInt(realLevel);
 		if (prevLevel != powerLevel) {

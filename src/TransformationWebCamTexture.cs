@@ -45,6 +45,10 @@ public class TransformationWebCamTexture : MonoBehaviour, ITransformationCam {
 				break;
 			}
 		}
+		// With no device on the chosen side and no texture yet, the other side is chosen.
+		if (camTexture == null && WebCamTexture.devices.Length > 0) {
+			SwitchCamera();
+		}
 	}
 
 	public void SwitchCamera() {

@@ -14,6 +14,7 @@ public class WashingHandsDoctorController : MonoBehaviour
     private Animator anim;
 
     private bool talking;
+    private bool lipsMoving;
 
     private void Awake()
     {
@@ -63,6 +64,7 @@ public class WashingHandsDoctorController : MonoBehaviour
     {
         balloon.StopTalking();
         talking = false;
+        lipsMoving = false;
         // Killing the coroutines can stop a lip or eye lerp halfway, so the loop below puts the
         // shapes back to the rest pose.
         Util.KillCoroutines(gameObject);
@@ -75,14 +77,19 @@ public class WashingHandsDoctorController : MonoBehaviour
     
     public void StartTalking()
     {
-        // This keeps a second MoveLips loop from starting when a new step begins while the lips
-        // are still moving.
+        // These keep a second MoveLips loop from starting when a new step begins while the lips
+        // are still moving: a loop still in its last cycle sees talking again and goes on.
         if (talking)
         {
             return;
         }
 
         talking = true;
+        if (lipsMoving)
+        {
+            return;
+        }
+        lipsMoving = true;
         Util.RunCoroutine(MoveLips(), gameObject);
     }
 
@@ -104,6 +111,7 @@ public class WashingHandsDoctorController : MonoBehaviour
         yield return Util.RunAndWaitCoroutine(Util.LerpBlendShape(mesh, 0, 0f, 100f, duration), gameObject);
 
         // Loop
+        lipsMoving = talking;
         if (talking)
         {
             // The coroutine restarts itself, so talking is checked once per full open and close

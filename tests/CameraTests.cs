@@ -72,6 +72,14 @@ public class CameraTests : GameTest
         Assert.False(Commands.Turn(ScreenOrientation.Portrait));
         Wait(3.1f);
         Assert.NotNull(Find<TransformationEditSceneController>());
+
+        // A device with only a front camera shows it, though the back one was chosen.
+        var devices = WebCamTexture.devices;
+        WebCamTexture.devices = new[] { devices[1] };
+        GameController.instance.transformationFrontCamera = false;
+        try { Game.Load("transformation"); Wait(0.5f); }
+        finally { WebCamTexture.devices = devices; }
+        Assert.Equal("Front Camera", ((WebCamTexture)Find<TransformationWebCamTexture>().preview.texture).deviceName);
         NoErrors();
     });
 

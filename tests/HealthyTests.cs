@@ -187,6 +187,21 @@ public class HealthyTests : GameTest
         Assert.Equal(global::Bonuses.LevelUp, Dialog.bonus);
         Accept();
         Assert.Equal(50, wallet.stars);
+
+        // Two potions in a row: the first one's level-up still shows.
+        wallet.AddPotions(2);
+        for (int i = 0; i < 2; i++) { Click(Hub + ".AttemptToIncreaseStat", "0"); Click("TransactionDialogController.ApplyToWallet"); Click(Hub + ".ApplyStatIncrement"); }
+        Wait(3.5f);
+        Assert.EndsWith(" 2", Find<HeroPanelController>().stats[0].trait.text);
+        Accept();
+
+        // A new child's hero starts afresh.
+        Click(Hub + ".Navigate", "true");
+        Click(Hub + ".CreateOrEditMode", "true");
+        Profile("Luca", "1", "1", "2015");
+        Accept();
+        Click(Hub + ".Navigate", "false");
+        Assert.Equal(0, Find<HeroPanelController>().stats[0].level);
         NoErrors();
     }
 
@@ -204,6 +219,7 @@ public class HealthyTests : GameTest
         Wait(66);
         Assert.All(teeth, t => Assert.True(White(t)));
         Assert.Equal("0", Find<MagicStopwatchController>().remainingTime.text);
+        Assert.Equal(1, Find<MagicStopwatchController>().fill.fillAmount);
         Assert.Equal(10, Dialog.stars);
         Assert.Equal(1, Bonuses.GetBonusOrCreate(0, "brushingteeth", false).count);
         Accept();
@@ -248,6 +264,11 @@ public class HealthyTests : GameTest
         var data = Bonuses.GetBonusOrCreate(0, "activator", false);
         Assert.InRange(Util.Now() - data.timestamp, 0, 60000);
         Assert.Equal("5", Find<MagicStopwatchController>().remainingTime.text);
+        // Back after 36 minutes away: the bar keeps its top level.
+        data.timestamp -= 36 * 60000;
+        Wait(0.1f);
+        Assert.Equal(30, Find<PoweringUpBarController>().powerLevel);
+        data.timestamp += 36 * 60000;
 
         Game.Load("activatordoctor");
         Wait(0.5f);
@@ -290,6 +311,14 @@ public class HealthyTests : GameTest
         Wait(1.5f);
         Assert.Equal("transaction_activator.overdone".Localize(), Dialog.text.text);
         Assert.Equal(3, Bonuses.GetBonusOrCreate(0, "activator", false).count);
+
+        // Back in the last minute of a session: it runs to its end.
+        Record("activator", DateTime.Today, 1, Util.Now() - 570000, 0);
+        Restart("activatorpoweringup");
+        Wait(20);
+        Assert.False(Dialog.visible);
+        Wait(15);
+        Assert.True(Dialog.visible);
     }
 
     [Fact]

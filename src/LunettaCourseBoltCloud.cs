@@ -28,6 +28,7 @@ public class LunettaCourseBoltCloud : MonoBehaviour
             yield return Timing.WaitForSeconds(chargeTime);
 
             audioSource.Play();
+            bolt.GetComponent<Collider2D>().enabled = true;
             LeanTween.scaleY(bolt, 1f, 0.2f);
             LeanTween.scaleY(bolt, 0.95f, 0.1f).setDelay(0.2f).setRepeat(8).setLoopPingPong();
             LeanTween.scaleX(bolt, 1f, 0.5f).setEaseOutBack();

@@ -240,6 +240,14 @@ public class MiniGames1Tests : GameTest
         Assert.Equal(125, sc.score);
         Assert.Equal(Mathf.Min(1, energy + 0.15f), sc.energy, 3);
 
+        // Held under a bolt cloud, the player is struck again at the cloud's next strike.
+        player.speed = body.gravityScale = 0;
+        body.velocity = Vector2.zero;
+        Object.Instantiate(sc.GetComponent<LunettaCourseEnemySpawner>().boltPrefab, player.transform.position + new Vector3(0, 8), Quaternion.identity);
+        sc.energy = 1;
+        Wait(3);
+        Assert.Equal(0f, sc.energy, 3);
+
         Assert.True(Until(() => !sc.playing, 120));
         Assert.Equal(125, Top("lunettacourse"));
         // The round's spawn loops end with it.

@@ -158,7 +158,8 @@ public class ItzelTempleRingController : MonoBehaviour
 				pillars[i].SetupRandom(progress);
 
 		// Rotates the ring so that one random crystal, from a random starting point, faces a
-		// pillar of the right kind: a blocked one for Dark, an empty one otherwise.
+		// pillar of the wrong kind, an empty one for Dark, a blocked one otherwise, so that the ring
+		// has to be turned.
 		var startCrystal = Util.RandomInt(crystals.Length);
 		for (int i = 0; i < crystals.Length; i++)
 		{
@@ -174,7 +175,7 @@ public class ItzelTempleRingController : MonoBehaviour
 	 		for (int p = 0; p < pillars.Length; p++)
 	 		{
 	 			var pillar = pillars[(p + startPillar) % pillars.Length];
-	 			// Dark needs a block in front, other types need an empty pillar.
+	 			// Dark needs a block in front, other types an empty pillar; the other kind is picked.
 	 			if ((pillar.blocksCount == 0) == checkBlock)
 	 			{
 	 				var angle = c * degreesPerCrystal;

@@ -214,6 +214,7 @@ public class CardsTests : GameTest
     [Fact]
     public void CardsBattleScoresStayWithinZeroAndTenAndTheDieLandsOnAFace()
     {
+        Random.InitState(3);
         Game.Load("cardsbattle");
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
         var battle = Find<CardsBattleSceneController>();
@@ -227,7 +228,6 @@ public class CardsTests : GameTest
         Click("CardsBattleSceneController.Reset");
         Assert.Equal(new[] { "10", "10" }, new[] { battle.scoreText1.text, battle.scoreText2.text });
 
-        Random.InitState(3);
         Transform die = Find<MagicDieController>().transform;
         Quaternion before = die.localRotation;
         Click("MagicDieController.Roll");

@@ -6,6 +6,6 @@ using UnityEngine;
 public class LunettaCourseDestroyer : MonoBehaviour {
 
     void OnTriggerExit2D(Collider2D other) {
-        Destroy(other.gameObject);
+        Destroy(other.transform.root.gameObject);
     }
 }

@@ -240,6 +240,11 @@ public class MiniGames1Tests : GameTest
         Assert.Equal(125, sc.score);
         Assert.Equal(Mathf.Min(1, energy + 0.15f), sc.energy, 3);
 
+        // A bolt cloud that the destroyer passes goes whole, and nothing strikes with its bolt.
+        var cloud = Object.Instantiate(sc.GetComponent<LunettaCourseEnemySpawner>().boltPrefab, sc.transform.Find("Destroyer").position, Quaternion.identity);
+        Wait(3);
+        Assert.True(cloud == null);
+
         // Held under a bolt cloud, the player is struck again at the cloud's next strike.
         player.speed = body.gravityScale = 0;
         body.velocity = Vector2.zero;

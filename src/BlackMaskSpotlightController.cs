@@ -88,9 +88,9 @@ public class BlackMaskSpotlightController : MonoBehaviour {
         hole.localScale = new Vector3(scale, scale, 1);
 
         float maxSize = Mathf.Max(size.x, size.y);
-        float sizeDeltaY = size.y == 0 ? 0 : maxSize / size.y * holeSpriteSize * holeSpritePpu;
-        float sizeDeltaX = size.x == 0 ? 0 : maxSize / size.x * holeSpriteSize * holeSpritePpu;
-        hole.sizeDelta = new Vector2(sizeDeltaY, sizeDeltaX);
+        float sizeDeltaX = size.y == 0 ? 0 : maxSize / size.y * holeSpriteSize * holeSpritePpu;
+        float sizeDeltaY = size.x == 0 ? 0 : maxSize / size.x * holeSpriteSize * holeSpritePpu;
+        hole.sizeDelta = new Vector2(sizeDeltaX, sizeDeltaY);
 
         // Each frame is offset by half the size so its inner edges meet the hole's edges.
         Vector2 halfSize = size / 2f;

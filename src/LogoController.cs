@@ -24,15 +24,15 @@ public class LogoController : MonoBehaviour
 
 	public void Appear()
 	{
-		List<GameObject> tmp = new List<GameObject>(super);
-		tmp.AddRange(powers);
+		List<GameObject> letters = new List<GameObject>(super);
+		letters.AddRange(powers);
 
 		// Every letter grows to the first letter's scale, so all letters are assumed to share one
 		// scale.
-		Vector3 scale = tmp[0].transform.localScale;
+		Vector3 scale = letters[0].transform.localScale;
 
-		for (int i = 0; i < tmp.Count; i++) {
-			GameObject go = tmp[i];
+		for (int i = 0; i < letters.Count; i++) {
+			GameObject go = letters[i];
 			go.transform.localScale = Vector3.zero;
 
 			// Letters start 0.1 seconds apart after a 0.5-second lead-in, in the order super then
@@ -75,13 +75,13 @@ public class LogoController : MonoBehaviour
 
 	public void Bulge()
 	{
-		List<GameObject> tmp = new List<GameObject>(super);
+		List<GameObject> letters = new List<GameObject>(super);
 		// powers is reversed, so the bulge wave runs through super and then back along powers.
 		List<GameObject> rev = new List<GameObject>(powers);
 		rev.Reverse();
-		tmp.AddRange(rev);
+		letters.AddRange(rev);
 
-		Util.RunCoroutine(BulgeLetter(tmp, 0), gameObject);
+		Util.RunCoroutine(BulgeLetter(letters, 0), gameObject);
 
 		LeanTween
 			.rotateAround(bigStar, Vector3.forward, -360, 36f)

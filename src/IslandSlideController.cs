@@ -16,10 +16,10 @@ public class IslandSlideController : MonoBehaviour
 
 		// On screens narrower than 16:9 the island name is moved down in proportion. For example,
 		// at an aspect of 4:3 the difference is about -0.44, which lowers the name by about 1.
-		float o = Camera.main.aspect - (16f / 9f);
-		if (o < 0) {
+		float aspectDifference = Camera.main.aspect - (16f / 9f);
+		if (aspectDifference < 0) {
 			Vector3 pos = islandName.transform.position;
-			pos.y += o * 2.25f;
+			pos.y += aspectDifference * 2.25f;
 			islandName.transform.position = pos;
 		}
 

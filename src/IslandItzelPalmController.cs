@@ -6,8 +6,8 @@ public class IslandItzelPalmController : MonoBehaviour {
 	public float oscillation;
 
 	private void Start() {
-		float speed = 6;
+		float duration = 6;
 		// Swings by the oscillation angle around the local forward axis, 6 s each way.
-		LeanTween.rotateAround(gameObject, transform.forward, oscillation, speed).setEaseInOutBack().setLoopPingPong();
+		LeanTween.rotateAround(gameObject, transform.forward, oscillation, duration).setEaseInOutBack().setLoopPingPong();
 	}
 }

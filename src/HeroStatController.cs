@@ -12,7 +12,7 @@ public class HeroStatController : MonoBehaviour {
 	public Text trait;
 	public Image bar;
 	private RectTransform barT;
-	private float parentWidht;
+	private float fullBarWidth;
 	private Color initialColor = new Color(0.75f, 0.75f, 0.75f, 1f);
 	private bool willLevelUp;
 	private int ltId;
@@ -22,7 +22,7 @@ public class HeroStatController : MonoBehaviour {
 	private void Awake() {
 		barT = bar.GetComponent<RectTransform>();
 		// Full bar width is the parent width less 20 units.
-		parentWidht = bar.transform.parent.GetComponent<RectTransform>().sizeDelta.x - 20;
+		fullBarWidth = bar.transform.parent.GetComponent<RectTransform>().sizeDelta.x - 20;
 	}
 
 	public void Setup() {
@@ -80,7 +80,7 @@ public class HeroStatController : MonoBehaviour {
 
 		// Truncate and update bar
 		float truncatedValue = Truncate(value);
-		barT.sizeDelta = new Vector2(truncatedValue * parentWidht, barT.sizeDelta.y);
+		barT.sizeDelta = new Vector2(truncatedValue * fullBarWidth, barT.sizeDelta.y);
 		// Colour goes from halfway toward the hero colour when empty to the full hero colour when
 		// full.
 		bar.color = Color.Lerp(initialColor, color, (1 + truncatedValue) / 2);

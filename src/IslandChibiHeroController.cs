@@ -45,7 +45,7 @@ public class IslandChibiHeroController : MonoBehaviour {
 
 			// Animate and Move
 			Vector2 cur = waypoints[currentWaypoint];
-			Vector2 tar = waypoints[(targetWaypoint)];
+			Vector2 tar = waypoints[targetWaypoint];
 
 			// curX, curY, aX, aY, bX, bY, targetX, targetY
 			Vector3[] spline = new Vector3[] {

@@ -92,7 +92,7 @@ public class MagicWordSceneController : SceneController
         yield return Timing.WaitForSeconds(backoff);
         StartCoroutine(BackendController.ActiveStudios((StudiosIndex studios) =>
         {
-            if (studios == null || studios.code != 0 || studios.studios.Length == 0)
+            if (studios == null || studios.code != StudiosIndex.success || studios.studios.Length == 0)
             {
                 // The first retry waits 1 second, since doubling a zero delay would keep it at
                 // zero.
@@ -227,7 +227,7 @@ public class MagicWordSceneController : SceneController
     /// </summary>
     private void StartConstruction(StudioJson studio, bool demo)
     {
-        if (studio == null || studio.code != 0)
+        if (studio == null || studio.code != StudioJson.success)
         {
             ShakeText();
             return;

@@ -26,8 +26,8 @@ public class SelectionItemController : MonoBehaviour {
         // The param is stored on the game controller before the fade so the target scene can read
         // it after loading.
         GameController.instance.selectionParam = descriptor.param;
-        var backgroundController = Util.FindSceneController();
-        backgroundController.FadeToScene(descriptor.targetScene);
+        var sceneController = Util.FindSceneController();
+        sceneController.FadeToScene(descriptor.targetScene);
     }
 
 }

@@ -166,14 +166,14 @@ public class HiddenModelController : MonoBehaviour {
 		// Was a user selection of card disappear
 		if (sleepDuration == 0) {
 			// Random duration
-			int minSleepDuration = 10 + consecutiveCatches;
+			int maxSleepDuration = 10 + consecutiveCatches;
 			// Without gyro, since we use dTrag for movements, it's slower
 			if (!GyroAvailable()) {
-				minSleepDuration *= 2;
+				maxSleepDuration *= 2;
 			}
 			// Random.Range with ints excludes the upper bound: with one catch and a gyro it picks
 			// 10 only, later catches widen the range.
-			sleepDuration = Random.Range(10, minSleepDuration);
+			sleepDuration = Random.Range(10, maxSleepDuration);
 		}
 		caught = false;
 		status = HiddenModelStatus.Sleep;

@@ -131,12 +131,12 @@ public class MagicDetectorVuforiaEventHandler : MonoBehaviour, ITrackableEventHa
         Heroes hero = heroes[heroIndex];
 
         int[] modelData = models[hero];
-        bool modelHasCards = modelData[0] > 0;
-        bool modelHasPoses = modelData[1] > 0;
+        bool modelHasPoses = modelData[0] > 0;
+        bool modelHasCards = modelData[1] > 0;
         // Heroes with no poses always show a card. Heroes with both poses and cards show a card
         // every third slot.
-        bool alwaysCard = !modelHasCards || (modelHasPoses && heroNumber%3 == 0);
-        if (alwaysCard)
+        bool isCard = !modelHasPoses || (modelHasCards && heroNumber%3 == 0);
+        if (isCard)
         {
             // The same heroNumber also picks the card, so the choice is fixed for the whole slot.
             var cardNumber = (int) (heroNumber%modelData[1]);

@@ -372,10 +372,10 @@ public class HiddenModelController : MonoBehaviour {
 
 	private void SelectAudio(Heroes hero, int audioNumber) {
 		// Number of audios
-		int numberOfPossibilties = models[hero][2];
+		int numberOfAudios = models[hero][2];
 		// Wraps the pose number over the audio count: pose 5 with 3 audios plays the third clip. A
 		// count of 0 would throw.
-		int i = audioNumber % numberOfPossibilties;
+		int i = audioNumber % numberOfAudios;
 		int k = 0;
 		string heroName = hero.Name();
 		foreach (AudioClip audio in assetsIndex.soundsIndex.Values) {

@@ -127,8 +127,8 @@ public class HiddenModelController : MonoBehaviour {
 			// Catch unless just caught
 			if (!caught) {
 				// Taps within 3 s after the model appears are ignored.
-				bool waitConitinue = Time.time > (catchTimestamp + 3);
-				if (waitConitinue && CheckTapOnObject()) {
+				bool waitOver = Time.time > (catchTimestamp + 3);
+				if (waitOver && CheckTapOnObject()) {
 					Util.RunCoroutine(CatchModel(), gameObject);
 				}
 			}

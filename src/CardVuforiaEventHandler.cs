@@ -166,7 +166,7 @@ public class CardVuforiaEventHandler : MonoBehaviour, ITrackableEventHandler {
     	yield return StartCoroutine(request);
 
     	GameObject prefab = request.GetAsset<GameObject>();
-    	GameObject go = Instantiate(prefab) as GameObject;
+    	GameObject go = Instantiate(prefab);
 
     	go.transform.parent = transform;
     	go.transform.localPosition = Vector3.zero;

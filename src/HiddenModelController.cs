@@ -313,7 +313,7 @@ public class HiddenModelController : MonoBehaviour {
 		GameObject prefab = request.GetAsset<GameObject>();
 
 		// Instantiate from AB
-		GameObject modelGo = (GameObject)Instantiate(prefab);
+		GameObject modelGo = Instantiate(prefab);
 		modelGo.transform.parent = modelContainer.transform;
 		modelGo.transform.localPosition = new Vector3(0, -0.75f, 0);
 		modelGo.transform.localScale = Vector3.one;
@@ -340,7 +340,7 @@ public class HiddenModelController : MonoBehaviour {
 			// DocPotion's hero model is loaded from Resources; others come from the "cards/heroes"
 			// bundle.
 			if (hero == Heroes.DocPotion) {
-				prefab = (GameObject) Resources.Load<GameObject>(modelName);
+				prefab = Resources.Load<GameObject>(modelName);
 			} else {
 				var request = AssetBundleManager.LoadAssetAsync("cards/heroes", modelName, typeof(GameObject));
 				if (request == null) {
@@ -351,7 +351,7 @@ public class HiddenModelController : MonoBehaviour {
 			}
 
 			// Instantiate from Resources/AB
-			GameObject modelGo = (GameObject) Instantiate(prefab);
+			GameObject modelGo = Instantiate(prefab);
 			modelGo.transform.parent = modelContainer.transform;
 			modelGo.transform.localPosition = new Vector3(0, -0.75f, 0);
 			// Hero models use 0.75 scale, cards use 1.

@@ -90,13 +90,13 @@ public class CertificateVuforiaEventHandler : MonoBehaviour, ITrackableEventHand
     		audioSource.Stop();
     	}
 
-    	foreach (ParticleSystem v in GetComponentsInChildren<ParticleSystem>(true)) {
+    	foreach (ParticleSystem particle in GetComponentsInChildren<ParticleSystem>(true)) {
 	    	if (show) {
-	    		v.GetComponent<Renderer>().enabled = true;
-	    		v.Play();
+	    		particle.GetComponent<Renderer>().enabled = true;
+	    		particle.Play();
 	    	} else {
-	    		v.Stop();
-	    		v.Clear();
+	    		particle.Stop();
+	    		particle.Clear();
 	    	}
 		}
     }

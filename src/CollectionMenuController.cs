@@ -50,13 +50,13 @@ public class CollectionMenuController : MenuController {
 	}
 
 	public void AddItem(int index) {
-		var prefab = Instantiate(itemPrefab);
+		var itemObject = Instantiate(itemPrefab);
 
 		var sprite = assetsIndex.sprites[index];
-		var item = prefab.GetComponent<CollectionItemController>();
+		var item = itemObject.GetComponent<CollectionItemController>();
 		item.Setup(sprite.name, sprite);
 
-		prefab.transform.SetParent(list, false);
+		itemObject.transform.SetParent(list, false);
 	}
 
 	public override void Appear() {

@@ -69,15 +69,15 @@ public class LunettaCourseSceneController: GameSceneController {
 		opener.balloonSteps = new BalloonStep[]{
 			BalloonStep.Build("tutorial_lunettaCourse.message1", "lunettaCourse_owl_1"),
 			BalloonStep.Build("tutorial_lunettaCourse.message2", "lunettaCourse_owl_2")};
-		Vector2 theAngelToAim = new Vector2(160, Camera.main.WorldToScreenPoint(Vector3.up).y);
-		opener.spotlightTargetUi = theAngelToAim;
+		Vector2 spotlightPoint = new Vector2(160, Camera.main.WorldToScreenPoint(Vector3.up).y);
+		opener.spotlightTargetUi = spotlightPoint;
 		opener.spotlightRadius = 180;
 		steps.Add(opener);
 
 		TutorialStep controlTest = new TutorialStep();
 		controlTest.balloonSteps = new BalloonStep[]{
 			BalloonStep.Build("tutorial_lunettaCourse.message3", "lunettaCourse_owl_3")};
-		controlTest.spotlightTargetUi = theAngelToAim;
+		controlTest.spotlightTargetUi = spotlightPoint;
 		controlTest.spotlightRadius = 180;
 		controlTest.action = player.Shoot;
 		steps.Add(controlTest);

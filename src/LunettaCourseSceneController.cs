@@ -100,9 +100,9 @@ public class LunettaCourseSceneController: GameSceneController {
 		if (playing) {
 			// Progress approaches 1 without reaching it: the remaining gap shrinks by 0.2% per
 			// second, so after about 350 s progress is roughly 0.5.
-			float failure = 1 - progress;
-			failure *= 1 - 0.002f * Time.deltaTime;
-			progress = 1 - failure;
+			float remaining = 1 - progress;
+			remaining *= 1 - 0.002f * Time.deltaTime;
+			progress = 1 - remaining;
 
 			// Game over is checked before UpdateGui clamps energy, so a hit that takes energy
 			// below zero still ends the game.

@@ -30,16 +30,16 @@ public class LunettaCourseBatController : MonoBehaviour {
 
         // Offset is doubled because one ping-pong cycle covers two legs; each bat starts at its
         // own phase so a flock does not move in lockstep.
-        float[] oft1 = OffsetFromTo(offset * 2, pos.y - radius, pos.y + radius);
+        float[] verticalLeg = OffsetFromTo(offset * 2, pos.y - radius, pos.y + radius);
 
-        LeanTween.moveLocalY(gameObject, oft1[2], duration).setFrom(oft1[1]).setPassed(oft1[0] * duration)
+        LeanTween.moveLocalY(gameObject, verticalLeg[2], duration).setFrom(verticalLeg[1]).setPassed(verticalLeg[0] * duration)
             .setEase(ease).setLoopPingPong();
 
         if(circling) {     
             // The extra half leg puts the horizontal motion out of step with the vertical one, so
             // the bat traces a loop instead of a diagonal.
-            float[] oft2 = OffsetFromTo(offset * 2 + 0.5f, pos.x, pos.x + radius * 2);         
-            LeanTween.moveLocalX(gameObject, oft2[2], duration).setFrom(oft2[1]).setPassed(oft2[0] * duration)
+            float[] horizontalLeg = OffsetFromTo(offset * 2 + 0.5f, pos.x, pos.x + radius * 2);         
+            LeanTween.moveLocalX(gameObject, horizontalLeg[2], duration).setFrom(horizontalLeg[1]).setPassed(horizontalLeg[0] * duration)
                 .setEase(ease).setLoopPingPong();
         }
     }

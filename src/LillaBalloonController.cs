@@ -95,8 +95,8 @@ public class LillaBalloonController : MonoBehaviour {
         foreach(Rigidbody2D body in bodies) {
             // The push grows with the angle from straight down: a body right below gets 0, one
             // directly above gets 180*20/360 = 10.
-            float distmod = Vector2.Angle(Vector2.down, body.transform.position - pos) * 20 / 360;
-            Util.AddExplosionForce(body, distmod, pos, 10);
+            float force = Vector2.Angle(Vector2.down, body.transform.position - pos) * 20 / 360;
+            Util.AddExplosionForce(body, force, pos, 10);
         }
 
         // Release must come before Burst, because destroying the balloon would take the content

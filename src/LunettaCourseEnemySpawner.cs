@@ -144,14 +144,14 @@ public class LunettaCourseEnemySpawner : MonoBehaviour {
             flockSize--;
         }
         int count = FlockSize(3, progress);
-        float z = Util.RandomSign();
+        float firstSide = Util.RandomSign();
         for(int i = 0; i < count; i++) {
             LunettaCourseThornController thorns = Instantiate(thornPrefab);
             // The sign flips on each thorn, so they alternate between top and bottom, starting on
             // a random side.
             float mod = 1 - 2 * (i % 2);
             float x = SpawnX() + i * 15;
-            float y = z * mod;
+            float y = firstSide * mod;
             Util.SetLocalPosX(thorns.transform, x);
             Util.SetLocalPosY(thorns.transform, y * 7);
             thorns.length = flockSize;

@@ -57,7 +57,7 @@ public class EnergyBarController : MonoBehaviour
 		LeanTween.cancel(ltId);
 		var lt = LeanTween.value(currentValue, targetValue, duration)
 			.setOnUpdate(OnAnimateUpdate)
-			.setOnComplete(onAnimateComplete);
+			.setOnComplete(OnAnimateComplete);
 		if (sine)
 			lt.setEaseOutSine();
 
@@ -69,7 +69,7 @@ public class EnergyBarController : MonoBehaviour
 		this.value = value;
 	}
 
-	void onAnimateComplete()
+	void OnAnimateComplete()
 	{
 		damp = true;
 		velocity = 0;

@@ -29,7 +29,7 @@ public class EnergyBarController : MonoBehaviour
 			colorKeys[i].color = colors[i];
 			// Spreads the colours evenly from 0 to 1; three colours land at 0, .5 and 1. A single
 			// colour divides by zero.
-			colorKeys[i].time = (float)i / (float)(colorCount - 1);
+			colorKeys[i].time = (float)i / (colorCount - 1);
 		} 
 
 		var alphaKeys = new GradientAlphaKey[2];

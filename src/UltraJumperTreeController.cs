@@ -125,7 +125,7 @@ public class UltraJumperTreeController : MonoBehaviour
 
 	UltraJumperTreeLayerController Spawn()
 	{
-		var l = (UltraJumperTreeLayerController) Instantiate(layerPrefab);
+		var l = Instantiate(layerPrefab);
 		l.transform.parent = this.transform;
 		layers.Add(l);
 		return l;

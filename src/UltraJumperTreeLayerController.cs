@@ -33,7 +33,7 @@ public class UltraJumperTreeLayerController : MonoBehaviour
 	public void SpawnPlatform(int id, float rotation)
 	{
 		var prefab = platformPrefabs[id];
-		var go = UnityEngine.Object.Instantiate(prefab, prefab.transform.position, Quaternion.Euler(0, rotation, 0)) as GameObject;
+		var go = UnityEngine.Object.Instantiate(prefab, prefab.transform.position, Quaternion.Euler(0, rotation, 0));
 		go.transform.SetParent(transform, false);
 		var platform = go.GetComponentInChildren<UltraJumperPlatform>();
 		platform.Setup();

@@ -9,14 +9,14 @@ public class UltraJumperSafetyPlatform: UltraJumperLandablePlatform {
 
 	public void TeleportUp(int layer) {
 		// Each layer is 10 units high; the platform only ever moves up.
-		float target = layer * 10;
+		float target = layer * UltraJumperTreeController.layerHeight;
 		if (target > transform.position.y) {
 			Util.SetLocalPosY(transform, target);
 		}
 	}
 
 	void FixedUpdate() {
-		float target = targetLayer * 10;
+		float target = targetLayer * UltraJumperTreeController.layerHeight;
 		if (target > transform.position.y) {
 			// Eases upward toward the target layer over about 1 s and never moves down.
 			Util.SetLocalPosY(transform, Mathf.SmoothDamp(transform.position.y, target, ref velocity, 1));

@@ -83,10 +83,10 @@ public class ItzelTempleTargetController : MonoBehaviour
 			return;
 
 		// collisions
-		var blocked = !Physics.Raycast(transform.position, fire.position - transform.position, transform.position.magnitude);
+		var fireInSight = !Physics.Raycast(transform.position, fire.position - transform.position, transform.position.magnitude);
 
 		// A clear ray charges normal crystals; Dark charges only when blocked.
-		var goodFocus = blocked ^ type == ItzelTempleTargetType.Dark ? 1 : 0;
+		var goodFocus = fireInSight ^ type == ItzelTempleTargetType.Dark ? 1 : 0;
 
 		var prevCharge = charge;
 		charge = Mathf.SmoothDamp(charge, goodFocus, ref velocity, .5f);

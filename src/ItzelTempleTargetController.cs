@@ -65,8 +65,8 @@ public class ItzelTempleTargetController : MonoBehaviour
 	{
 		// The weight of Dark peaks at progress .5 and is zero at 0 and 1; None has weight 0 so is
 		// never drawn.
-		var seconds = progress < .5f ? progress : 1f - progress;
-		Setup((ItzelTempleTargetType)Util.RandomWeighted(new float[]{ 0f, 2f, 2f - progress, seconds }));
+		var darkWeight = progress < .5f ? progress : 1f - progress;
+		Setup((ItzelTempleTargetType)Util.RandomWeighted(new float[]{ 0f, 2f, 2f - progress, darkWeight }));
 	}
 
 	void Update()

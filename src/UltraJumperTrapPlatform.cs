@@ -10,11 +10,10 @@ public class UltraJumperTrapPlatform : UltraJumperRetractablePlatform
 
 	protected override void PlayerNearby(UltraJumperPlayerController player)
 	{
-		// True when the player is more than half a unit above the platform, despite the name; then
-		// it retracts.
-		bool playerIsBelow = player.transform.position.y - 0.5f > transform.position.y;
+		// True when the player is more than half a unit above the platform; then it retracts.
+		bool playerIsAbove = player.transform.position.y - 0.5f > transform.position.y;
 
-		if (playerIsBelow)
+		if (playerIsAbove)
 			MoveIn();
 		else
 			MoveOut();

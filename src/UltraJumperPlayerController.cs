@@ -143,13 +143,13 @@ public class UltraJumperPlayerController: MonoBehaviour {
 			anim.SetBool("Land", resting);
 		}
 
-		bool liftOff = body.angularVelocity.y > 0.1f;
-		bool liftOn = body.angularVelocity.y < -0.1f;
+		bool spinningClockwise = body.angularVelocity.y > 0.1f;
+		bool spinningCounterclockwise = body.angularVelocity.y < -0.1f;
 		Vector3 flip = hero.transform.localScale;
 		
 		// Mirrors the hero sprite to face the direction it spins, with a 0.1 dead zone to stop
 		// flicker.
-		if ((liftOff && flip.x < 0) || (liftOn && flip.x > 0)) {
+		if ((spinningClockwise && flip.x < 0) || (spinningCounterclockwise && flip.x > 0)) {
 			flip.x = -flip.x;
 		}
 		hero.transform.localScale = flip;

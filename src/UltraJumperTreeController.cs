@@ -134,11 +134,11 @@ public class UltraJumperTreeController : MonoBehaviour
 	public void NewLayerReached()
 	{
 		// New layers spawn three above the player, matching Setup's spawn range.
-		int playerLayer = HeightToLayer(player.transform) + 3;
+		int spawnLayer = HeightToLayer(player.transform) + 3;
 		var newLayer = Spawn();
-		newLayer.transform.SetLocalPosY(playerLayer * layerHeight);
+		newLayer.transform.SetLocalPosY(spawnLayer * layerHeight);
 		// Layers alternate between the main and alternative platform mixes by parity.
-		if ((playerLayer + initialLayer) % 2 == 0)
+		if ((spawnLayer + initialLayer) % 2 == 0)
 			newLayer.SetupAlternative(scene.progress);
 		else
 			newLayer.Setup(scene.progress);

@@ -64,10 +64,10 @@ public class UltraJumperTreeController : MonoBehaviour
 
 		// An empty tree gets five layers from -2 to 2; otherwise three are appended above the top
 		// one.
-		int j = layers.Count > 0 ? 0 : -2;
+		int firstOffset = layers.Count > 0 ? 0 : -2;
 		// spawn new ones
 		initialLayer = layers.Count == 0 ? 0 : HeightToLayer(layers[layers.Count - 1].transform) + 1;
-		for (int i = j; i < 3; i++)
+		for (int i = firstOffset; i < 3; i++)
 		{
 			var newLayer = Spawn();
 			newLayer.transform.SetLocalPosY((initialLayer + i) * layerHeight);

@@ -8,8 +8,8 @@ public class ItzelTempleRingController : MonoBehaviour
 	const int maxRadius = 6;
 	const int degrees = 360;
 
-	const int crystals = 8;
-	const int degreesPerCrystal = degrees / crystals;
+	const int crystalsCount = 8;
+	const int degreesPerCrystal = degrees / crystalsCount;
 
 	[Range(minRadius, maxRadius)]
 	public int radius;
@@ -53,7 +53,7 @@ public class ItzelTempleRingController : MonoBehaviour
 
 		pillarsInTheWay = new List<int>();
 		// Caches the pillars lying between the centre and every crystal for use in Setup.
-		for (int i = 0; i < crystals; i++)
+		for (int i = 0; i < crystalsCount; i++)
 			pillarsInTheWay.AddRange(PillarsInTheWay(i));
 	}
 

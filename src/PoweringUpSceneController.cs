@@ -77,10 +77,10 @@ public class PoweringUpSceneController : SceneController
         
         string activatorPrefabName = "activator_" + hero.Name();
         GameObject activatorPrefab = assetsIndex.GetPrefab(activatorPrefabName);
-        GameObject mysticObject = Util.Instantiate(activatorPrefab);
-        mysticObject.transform.parent = world.transform;
+        GameObject heroObject = Util.Instantiate(activatorPrefab);
+        heroObject.transform.parent = world.transform;
         heroActivator = GameObject.Find("Activator");        
-        heroAnim = mysticObject.GetComponent<Animator>();
+        heroAnim = heroObject.GetComponent<Animator>();
 
         // PROTO: Limitación de tiempo de los videos
         activityData = GetActivityData();

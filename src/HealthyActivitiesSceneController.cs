@@ -298,10 +298,10 @@ public class HealthyActivitiesSceneController : SceneController {
 	public void AttemptToIncreaseStat(int statId) {
 		string heroName = GameController.instance.hero.Name();
 		// Stat ids in localization keys start at 1, so stat 0 looks up ".1".
-		string statId2 = "stat_" + heroName + "." + (statId + 1);
+		string statKey = "stat_" + heroName + "." + (statId + 1);
 		transaction.message = string.Format(
 			Util.Localize("transaction_increaseStat"),
-			Util.Localize(statId2));
+			Util.Localize(statKey));
 		transaction.messageCantAffordRes = "transaction_notEnough_potions";
 		transaction.stars = 0;
 		transaction.potions = 1;

@@ -66,14 +66,14 @@ public class WashingHandsGermsSceneController : SceneController
         play.interactable = true;
         LeanTween.scale(container, container.localScale * 100f, 5f).setEaseInOutExpo();
 
-        // Staggered grid: even columns get y 6, 2, −2, −6 and odd columns get 8, 4, 0, −4, −8,
+        // Staggered grid: even rows get x 6, 2, −2, −6 and odd rows get 8, 4, 0, −4, −8,
         // which makes 40 germs. The flag is true only near the centre.
-        for (int posX = 4; posX >= -4; --posX)
+        for (int posY = 4; posY >= -4; --posY)
         {
-            for (int posY = posX % 2 == 0 ? 6 : 8; posY >= -8; posY -= 4)
+            for (int posX = posY % 2 == 0 ? 6 : 8; posX >= -8; posX -= 4)
             {
                 var germ = Instantiate(prefab, container);
-                germ.Setup(posY, posX, Mathf.Abs(posY) < 4 && Mathf.Abs(posX) < 3);
+                germ.Setup(posX, posY, Mathf.Abs(posX) < 4 && Mathf.Abs(posY) < 3);
             }
         }
 

@@ -274,7 +274,7 @@ public class TransformationEditSceneController : SceneController
 
     public PictureOverlayController AddOverlay(PictureOverlayDescriptor descriptor)
     {
-        PictureOverlayController theOverlay = Instantiate(overlayPrefab) as PictureOverlayController;
+        PictureOverlayController theOverlay = Instantiate(overlayPrefab);
 		// Each new overlay sits one unit in front of the previous ones, so the newest is on top.
 		float newZ = -overlays.Count;
 		theOverlay.transform.position = new Vector3(0, 0 , newZ);

@@ -91,7 +91,7 @@ public class TransformationWebCamTexture : MonoBehaviour, ITransformationCam {
 		preview.rectTransform.localEulerAngles = rotation;
 
 		// Handle view mirroring
-		fitter.aspectRatio = (float)camTexture.width / (float)camTexture.height;
+		fitter.aspectRatio = (float)camTexture.width / camTexture.height;
 		preview.uvRect = camTexture.videoVerticallyMirrored ? fixedRect : defaultRect;
 		scale.x = camDevice.isFrontFacing ? 
 			-1 : 

@@ -30,13 +30,9 @@ public class CertificateVuforiaEventHandler : MonoBehaviour, ITrackableEventHand
 		TrackableBehaviour.Status previousStatus,
 		TrackableBehaviour.Status newStatus) {
 
-		bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
-			previousStatus == TrackableBehaviour.Status.TRACKED ||
-			previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
+		bool wasFound = Util.IsFound(previousStatus);
 
-		if (newStatus == TrackableBehaviour.Status.DETECTED ||
-			newStatus == TrackableBehaviour.Status.TRACKED ||
-			newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED) {
+		if (Util.IsFound(newStatus)) {
 			if (!wasFound) {
 				OnTrackingFound();
 			}

@@ -39,16 +39,11 @@ public class DoctorVuforiaEventHandler : MonoBehaviour, ITrackableEventHandler
         TrackableBehaviour.Status previousStatus,
         TrackableBehaviour.Status newStatus)
     {
-        // Only these three statuses count as found; every other status, including NOT_FOUND, runs
-        // the lost path. A move between two of them (e.g. tracked to extended tracked) is no new
-        // find.
-        bool wasFound = previousStatus == TrackableBehaviour.Status.DETECTED ||
-            previousStatus == TrackableBehaviour.Status.TRACKED ||
-            previousStatus == TrackableBehaviour.Status.EXTENDED_TRACKED;
+        // Every status that Util.IsFound does not count, including NOT_FOUND, runs the lost path. A
+        // move between two found ones (e.g. tracked to extended tracked) is no new find.
+        bool wasFound = Util.IsFound(previousStatus);
 
-        if (newStatus == TrackableBehaviour.Status.DETECTED ||
-            newStatus == TrackableBehaviour.Status.TRACKED ||
-            newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
+        if (Util.IsFound(newStatus))
         {
             if (!wasFound)
             {

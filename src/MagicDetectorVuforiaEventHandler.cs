@@ -76,9 +76,7 @@ public class MagicDetectorVuforiaEventHandler : MonoBehaviour, ITrackableEventHa
         TrackableBehaviour.Status previousStatus,
         TrackableBehaviour.Status newStatus)
     {
-        if (newStatus == TrackableBehaviour.Status.DETECTED ||
-            newStatus == TrackableBehaviour.Status.TRACKED ||
-            newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
+        if (Util.IsFound(newStatus))
         {
             OnTrackingFound();
         }

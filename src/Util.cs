@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using MovementEffects;
 using UnityEngine;
+using Vuforia;
 using Random = UnityEngine.Random;
 
 /// <summary>
@@ -396,6 +397,15 @@ public static class Util {
 	public static void Emission(this ParticleSystem particles, float rate) {
 		ParticleSystem.EmissionModule emission = particles.emission;
 		emission.rateOverTime = rate;
+	}
+
+	/// <summary>
+	/// Only these three statuses count as found; every other one, including NO_POSE, is lost.
+	/// </summary>
+	public static bool IsFound(TrackableBehaviour.Status status) {
+		return status == TrackableBehaviour.Status.DETECTED ||
+			status == TrackableBehaviour.Status.TRACKED ||
+			status == TrackableBehaviour.Status.EXTENDED_TRACKED;
 	}
 
 	public static string LocalPath(string path) {
